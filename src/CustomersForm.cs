@@ -52,6 +52,11 @@ namespace LiveSupport
                 }
 
             }
+
+            public int Compare(object x, object y)
+            {
+                return PointOfStatus((SupportCustomer)((ListViewItem)x).Tag) - PointOfStatus((SupportCustomer)((ListViewItem)y).Tag);
+            }
         }
 
         /// <summary>
