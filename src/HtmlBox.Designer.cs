@@ -1,3 +1,5 @@
+using LiveSupport.Controls;
+
 namespace LiveSupport {
     partial class HtmlBox {
         private System.ComponentModel.IContainer components = null;

@@ -1,0 +1,284 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using LiveSupport.Controls;
+using mshtml;
+using Xunit;
+
+namespace LiveSupport.Tests
+{
+    public class EditorTests : IDisposable
+    {
+        Form _form;
+
+        public void Dispose()
+        {
+            if (_form != null)
+                _form.Dispose();
+            TestEnv.StopApp();
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                    yield return d;
+            }
+        }
+
+        static T Field<T>(object obj, string name)
+        {
+            for (Type t = obj.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f != null)
+                    return (T)f.GetValue(obj);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        static void Call(object obj, string method, object args)
+        {
+            typeof(HtmlControl).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obj, new[] { args });
+        }
+
+        /// <summary>Presses keys in the editor: '\n' is Enter, '\r' Shift+Enter.</summary>
+        static void Type(HtmlBox box, string keys)
+        {
+            HtmlControl edit = Field<HtmlControl>(box, "editbox");
+            foreach (char c in keys)
+            {
+                if (c == '\n' || c == '\r')
+                {
+                    Call(edit, "OnKeyDown", new KeyEventArgs(c == '\r' ? Keys.Enter | Keys.Shift : Keys.Enter));
+                    continue;
+                }
+                Call(edit, "OnKeyPress", new KeyPressEventArgs(c));
+                Call(edit, "OnKeyUp", new KeyEventArgs((Keys)char.ToUpperInvariant(c)));
+            }
+        }
+
+        /// <summary>An editor in a window of its own, loaded.</summary>
+        HtmlBox NewBox()
+        {
+            _form = new Form();
+            HtmlBox box = new HtmlBox();
+            box.Dock = DockStyle.Fill;
+            _form.Controls.Add(box);
+            _form.Show();
+            return box;
+        }
+
+        static void Click(HtmlBox box, string button)
+        {
+            Field<ToolStripItem>(box, button).PerformClick();
+        }
+
+        /// <summary>Runs click; while the dialog it opens is shown, runs step on it until true.</summary>
+        static void InDialog<T>(Action click, Func<T, bool> step) where T : Form
+        {
+            bool done = false;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                AsyncManager.Process(false, TimeSpan.FromMilliseconds(10));
+                T form = Application.OpenForms.OfType<T>().LastOrDefault();
+                if (form != null && !done && (done = step(form)) && form.Modal && form.DialogResult == DialogResult.None)
+                    form.Close();
+            };
+            timer.Start();
+            click();
+            timer.Dispose();
+            Assert.True(done);
+        }
+
+        /// <summary>Answers each prompt the click opens with the next value.</summary>
+        static void Answer(Action click, params string[] values)
+        {
+            Queue<string> queue = new Queue<string>(values);
+            InDialog<PromptForm>(click, prompt =>
+            {
+                prompt.Value = queue.Dequeue();
+                prompt.DialogResult = DialogResult.OK;
+                return queue.Count == 0;
+            });
+        }
+
+        [Fact]
+        public void TypedLinesReachTheVisitorAndTheVisitorsLinesAppear()
+        {
+            TestEnv.StartApp("alice", "alice123");
+            string id = TestEnv.Visitor("visit", "name", "Ivy", "department", "Sales");
+            TestEnv.Visitor("wait", "id", id);
+            Assert.True(TestEnv.Pump(() => MyApp.AppClient.FindCustomer(id) != null));
+            MyApp.DoAcceptCustomer(id);
+            ChannelMsg msg = null;
+            Assert.True(TestEnv.Pump(() => (msg = All(MyApp.ChatTabGroup).OfType<ChannelMsg>().FirstOrDefault(m => m.Client != MyApp.AppClient)) != null
+                && msg.Client.IsConnected()));
+            HtmlBox box = All(msg).OfType<HtmlBox>().Single();
+
+            Type(box, "a<b\rc\n");
+            Assert.True(TestEnv.Pump(() => TestEnv.Visitor("read", "id", id).Contains("Alice: a&lt;b<br>c")));
+            Assert.Equal("", box.HTMLContent);
+
+            TestEnv.Visitor("say", "id", id, "text", "Thanks <b>a lot</b>");
+            HtmlControl view = Field<HtmlControl>(msg, "viewBox");
+            Assert.True(TestEnv.Pump(() => view.Text.Contains("Ivy: Thanks a lot")));
+        }
+
+        [Fact]
+        public void SendMessageSendsOnlyWhenEnabledIsTrue()
+        {
+            ChatClient client = TestEnv.Connect("bob", "bob123");
+            _form = new Form();
+            ChannelMsg msg = new ChannelMsg();
+            _form.Controls.Add(msg);
+            _form.Show();
+            msg.LoadChannel(client, false);
+            msg.SendMessage("not sent", "true");
+            msg.SendMessage("sent", "True");
+            Assert.True(TestEnv.Pump(() => client.Messages.Any(m => m.Text == "sent")));
+            Assert.DoesNotContain(client.Messages, m => m.Text == "not sent");
+            client.Disconnect(true);
+        }
+
+        [Fact]
+        public void EmoticonCodeBecomesItsImageAsItIsTyped()
+        {
+            HtmlBox box = NewBox();
+            Type(box, "hi :-");
+            Assert.Equal("hi :-", box.HTMLContent);
+            Type(box, ")");
+            Assert.Equal("hi <img title=\":-)\" width=\"19\" height=\"19\" src=\"images/msn/1.gif\" meaning=\"[MSNImage=1.gif]\">", box.HTMLContent);
+            Type(box, "!");
+            Assert.EndsWith("!", box.HTMLContent);
+        }
+
+        [Fact]
+        public void BoldWrapsTheSelectionAndUndoTakesItBack()
+        {
+            HtmlBox box = NewBox();
+            Type(box, "hello world");
+            IHTMLTxtRange range = (IHTMLTxtRange)((HTMLElement)box.Document.body).createTextRange();
+            Assert.True(range.findText("world", 0, 2));
+            range.select();
+            Click(box, "boldToolStripButton");
+            Assert.Equal("hello <b>world</b>", box.HTMLContent);
+            Click(box, "undoToolStripButton");
+            Assert.Equal("hello world", box.HTMLContent);
+        }
+
+        [Fact]
+        public void CutAndPasteMoveTheSelection()
+        {
+            HtmlBox box = NewBox();
+            box.HTMLContent = "one <i>two</i> three";
+            IHTMLTxtRange range = (IHTMLTxtRange)((HTMLElement)box.Document.body).createTextRange();
+            range.findText("two ", 0, 0);
+            range.select();
+            Click(box, "cutToolStripButton");
+            Assert.Equal("one three", box.TextContent);
+            Click(box, "pasteToolStripButton");
+            Assert.Equal("one <i>two</i> three", box.HTMLContent);
+        }
+
+        [Fact]
+        public void CannedMessageIsKeptForTheAgentAndReplacesTheText()
+        {
+            TestEnv.StartApp("bob", "bob123");
+            using (SnippetsForm form = new SnippetsForm())
+            {
+                form.Show();
+                Answer(Field<Button>(form, "addButton").PerformClick, "Greeting", "Hello <b>there</b>");
+            }
+            TestEnv.StopApp();
+
+            TestEnv.StartApp("bob", "bob123");
+            Assert.Equal(new[] { "Greeting" }, SnippetsForm.GetSnippetNames());
+            HtmlBox box = NewBox();
+            box.HTMLContent = "draft";
+            ToolStripDropDownButton snippets = Field<ToolStripDropDownButton>(box, "snippetsToolStripButton");
+            snippets.ShowDropDown();
+            snippets.DropDownItems[0].PerformClick();
+            Assert.Equal("Hello <b>there</b>", box.HTMLContent);
+
+            using (SnippetsForm form = new SnippetsForm())
+            {
+                form.Show();
+                Field<ListView>(form, "listView1").Items[0].Selected = true;
+                Field<Button>(form, "removeButton").PerformClick();
+            }
+            Assert.Null(MyApp.AppClient.MyInfo.PrivateProperties[SnippetsForm.PropertyName]);
+        }
+
+        [Fact]
+        public void CannedLinkGoesInAtTheCaret()
+        {
+            TestEnv.StartApp("bob", "bob123");
+            MyApp.AppClient.SetPrivateProperty(UrlsForm.PropertyName, null);
+            using (UrlsForm form = new UrlsForm())
+            {
+                form.Show();
+                Answer(Field<Button>(form, "addButton").PerformClick, "http://shop.test/a?b=1&c=2", "Shop");
+            }
+            HtmlBox box = NewBox();
+            box.HTMLContent = "see ";
+            ToolStripDropDownButton urls = Field<ToolStripDropDownButton>(box, "urlsToolStripButton");
+            urls.ShowDropDown();
+            urls.DropDownItems[0].PerformClick();
+            Assert.Equal("see <a href=\"http://shop.test/a?b=1&amp;c=2\" target=\"_blank\">Shop</a>", box.HTMLContent);
+            MyApp.AppClient.SetPrivateProperty(UrlsForm.PropertyName, null);
+        }
+
+        [Fact]
+        public void KeyboardTextIsInsertedEncoded()
+        {
+            HtmlBox box = NewBox();
+            InDialog<KeyboardForm>(() => Click(box, "keyboardToolStripButton"), form =>
+            {
+                All(form).OfType<Button>().Single(b => b.Text == "a").PerformClick();
+                All(form).OfType<CheckBox>().Single().Checked = true;
+                All(form).OfType<Button>().Single(b => b.Text == "7").PerformClick();
+                form.DialogResult = DialogResult.OK;
+                return true;
+            });
+            Assert.Equal("a&amp;", box.HTMLContent);
+        }
+
+        [Fact]
+        public void SpellCheckReplacementChangesTheEditorText()
+        {
+            HtmlBox box = NewBox();
+            box.HTMLContent = "a <b>speling</b> error";
+            InDialog<NetSpell.SpellChecker.SuggestionForm>(() => Click(box, "spellToolStripButton"), form =>
+            {
+                Assert.Contains("spelling", form.Suggestions);
+                All(form).OfType<ListBox>().Single().SelectedItem = "spelling";
+                form.DialogResult = DialogResult.Yes;
+                return true;
+            });
+            Assert.Equal("a <b>spelling</b> error", box.HTMLContent);
+        }
+
+        [Theory]
+        [InlineData("hello :-)", ":-)", 1)]
+        [InlineData(":)", ":)", 1)]
+        [InlineData("so ;-)", ";-)", 3)]
+        [InlineData("ok :d", ":d", 4)]
+        [InlineData("no :-) here", null, 0)]
+        [InlineData("", null, 0)]
+        [InlineData(null, null, 0)]
+        public void ImageHelperFindsTheCodeTheTextEndsWith(string text, string key, int val)
+        {
+            string foundKey;
+            int foundVal;
+            Assert.Equal(key != null, ImageHelper.Test(text, out foundKey, out foundVal));
+            Assert.Equal(key, foundKey);
+            Assert.Equal(val, foundVal);
+        }
+    }
+}
