@@ -75,7 +75,16 @@ namespace LiveSupport.Controls
 
         private void AppClient_AllEvent(string name, string type, object info1, object info2, object info3)
         {
-            
+            if (name == "SYSMSG" && type == "INFO")
+            {
+                // Each notice becomes a (Time, Message) row inserted above _emptyItem, which stays
+                // last so scrolling to it shows the newest notice in full.
+                ListViewItem item = new ListViewItem(DateTime.Now.ToString("HH:mm:ss"));
+                item.SubItems.Add(Convert.ToString(info1));
+                listView1.Items.Insert(listView1.Items.IndexOf(_emptyItem), item);
+                _emptyItem.EnsureVisible();
+            }
+
             if (name == "MYINFO")
             {
                 // set ConnectAppearOffline to MyInfo.AppearOffline

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using LiveSupport.Forms;
 
-using JalteLio.Utilities;
-
 namespace LiveSupport.Controls
 {
     public partial class MyVisitorQueue : UserControl

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using LiveSupport;
+using LiveSupport.Controls;
+using Xunit;
+
+public class StartTests : IDisposable
+{
+    public void Dispose()
+    {
+        TestEnv.StopApp();
+    }
+
+    static IEnumerable<Control> All(Control parent)
+    {
+        foreach (Control c in parent.Controls)
+        {
+            yield return c;
+            foreach (Control d in All(c))
+                yield return d;
+        }
+    }
+
+    [Fact]
+    public void LoginThenMainFormWithItsFiveParts()
+    {
+        using (LoginForm login = new LoginForm())
+        {
+            Assert.False(login.Login(TestEnv.BaseUrl, "alice", "wrong"));
+            Assert.Equal(login.LoginFailedMessage, login.Controls["labelError"].Text);
+        }
+
+        MainForm form = TestEnv.StartApp("alice", "alice123");
+
+        Assert.Equal(TestEnv.BaseUrl, MyApp.BaseUrl);
+        Assert.True(MyApp.AppClient.IsConnected());
+        Assert.Same(form, MyApp.MainForm);
+        var parts = All(form).ToList();
+        Assert.Single(parts.OfType<MyMainMenu>());
+        Assert.Single(parts.OfType<MyAgentTree>());
+        Assert.Single(parts.OfType<MyVisitorQueue>());
+        Assert.Same(MyApp.ChatTabGroup, parts.OfType<MyChatTabGroup>().Single());
+        Assert.Same(MyApp.ConfirmProvider, parts.OfType<MyNotifyList>().Single());
+    }
+
+    [Fact]
+    public void CanHandleMoreCustomerLeavesOutTheAgentsTab()
+    {
+        TestEnv.StartApp("bob", "bob123");
+        Assert.True(TestEnv.Pump(() => MyApp.ChatTabGroup.HasAgentsChat()));
+
+        MyApp.AppClient.MyInfo.MaxCustomers = 1;
+        Assert.True(MyApp.CanHandleMoreCustomer());
+
+        string id = TestEnv.Visitor("visit", "name", "Ann", "department", "Support");
+        Assert.True(TestEnv.Pump(() => MyApp.AppClient.FindCustomer(id) != null));
+        MyApp.ChatTabGroup.OpenCustomer(MyApp.AppClient.FindCustomer(id), true, false);
+        Assert.False(MyApp.CanHandleMoreCustomer());
+
+        MyApp.AppClient.MyInfo.MaxCustomers = 0;
+        Assert.True(MyApp.CanHandleMoreCustomer());
+        TestEnv.Visitor("leave", "id", id);
+    }
+
+    [Fact]
+    public void NotifyListShowsEachNoticeAsARow()
+    {
+        MainForm form = TestEnv.StartApp("alice", "alice123");
+        ListView list = All(form).OfType<MyNotifyList>().Single().Controls.OfType<ListView>().Single();
+
+        string id = TestEnv.Visitor("visit", "name", "Cy", "department", "Sales");
+        TestEnv.Visitor("wait", "id", id);
+        Func<ListViewItem> row = () => list.Items.Cast<ListViewItem>().FirstOrDefault(
+            i => i.SubItems.Count == 2 && i.SubItems[1].Text == "Cy is waiting for service.");
+        Assert.True(TestEnv.Pump(() => row() != null));
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", row().Text);
+        // The empty item stays last, below the newest notice.
+        Assert.Equal(1, list.Items[list.Items.Count - 1].SubItems.Count);
+        TestEnv.Visitor("leave", "id", id);
+    }
+}
