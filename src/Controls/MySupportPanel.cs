@@ -144,7 +144,8 @@ namespace LiveSupport.Controls
         }
         void client_AllEvent(string name, string type, object info1, object info2, object info3)
         {
-	        if (name == "USER")
+	        // Users present at connect time come with READY, without USER events.
+	        if (name == "USER" || name == "CONNECTION")
 	        {
 		        UpdateStatus();
 	        }
