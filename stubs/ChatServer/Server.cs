@@ -46,7 +46,8 @@
 //   LSAGENT_COMMAND [command, args...]:
 //   ACCEPTCUSTOMER id           -> all agents [ACCEPTCUSTOMER, id, ACCEPT], [ACCEPTCUSTOMER, id, REDIRECT]
 //   INVITECUSTOMER id           -> all agents [INVITECUSTOMER, id, INVITE]; to the sender only
-//                                  [INVITECUSTOMER, id, EXPIRED] (unknown) or [.., INVALIDSTATUS]
+//                                  [INVITECUSTOMER, id, EXPIRED] (unknown) or [.., INVALIDSTATUS];
+//                                  all agents [INVITECUSTOMER, id, EXPIRED] when an invited visitor leaves
 //   GOSESSION id userid TRANSFER|INVITE -> target ITEM GOSESSION (above); all agents
 //                                  [GOSESSION, id, target id, TRANSFER|INVITE, sender name]
 //   ANSWERGOSESSION guid True|False -> on True: transfer = CUSTOMER_UPDATED with the new agent;
@@ -235,18 +236,32 @@ namespace ChatServer
                 {
                     return; // stopped
                 }
-                try
+                // Each request is served on a thread of its own, so one whose body is slow to come
+                // does not hold up the others; the state is guarded by _lock once the body is read.
+                Thread worker = new Thread(() => Serve(ctx));
+                worker.IsBackground = true;
+                worker.Start();
+            }
+        }
+
+        void Serve(HttpListenerContext ctx)
+        {
+            try
+            {
+                string body;
+                using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
                 {
-                    lock (_lock)
-                    {
-                        Handle(ctx);
-                    }
+                    body = reader.ReadToEnd();
                 }
-                catch (Exception x)
+                lock (_lock)
                 {
-                    Console.WriteLine(x);
-                    Reply(ctx, 500, x.Message);
+                    Handle(ctx, body);
                 }
+            }
+            catch (Exception x)
+            {
+                Console.WriteLine(x);
+                Reply(ctx, 500, x.Message);
             }
         }
 
@@ -256,6 +271,9 @@ namespace ChatServer
             {
                 byte[] data = Encoding.UTF8.GetBytes(text);
                 ctx.Response.StatusCode = status;
+                // One request a connection: a kept-alive one that the listener drops later would
+                // be reused by the client and reset.
+                ctx.Response.KeepAlive = false;
                 ctx.Response.ContentType = "text/plain; charset=utf-8";
                 ctx.Response.ContentLength64 = data.Length;
                 ctx.Response.OutputStream.Write(data, 0, data.Length);
@@ -267,13 +285,8 @@ namespace ChatServer
             }
         }
 
-        void Handle(HttpListenerContext ctx)
+        void Handle(HttpListenerContext ctx, string body)
         {
-            string body;
-            using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
-            {
-                body = reader.ReadToEnd();
-            }
             string path = ctx.Request.Url.AbsolutePath.ToLowerInvariant();
             if (path.EndsWith("/login.ashx"))
             {
@@ -960,6 +973,9 @@ namespace ChatServer
                     break;
                 case "leave":
                     if (v.C.Status == "SERVICE") ToChannel(session, M("USER_REMOVED", VisitorProps(v)));
+                    // An invitation still open cannot be answered any more: the agents hear so
+                    // while they still know the visitor.
+                    if (v.C.Status == "INVITE") ToAgents(M("LSAGENT_COMMAND", null, "INVITECUSTOMER", v.C.UserId, "EXPIRED"));
                     _visitors.Remove(v);
                     CustomerChanged(v, "REMOVED");
                     break;
