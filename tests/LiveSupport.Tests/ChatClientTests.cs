@@ -112,6 +112,8 @@ namespace LiveSupport.Tests
             alice.SetPrivateProperty("HideAgentsChat", "1");
             WaitFor(events, e => e.Name == "MYINFO");
             alice.SetPrivateProperty("HideAgentsChat", null);
+            // The server answers each of the three changes with MYINFO; wait for all before reconnecting.
+            Assert.True(TestEnv.Pump(() => events.Count(e => e.Name == "MYINFO") >= 3));
             alice.Disconnect(true);
             alice.Connect();
             Assert.True(TestEnv.Pump(alice.IsConnected));

@@ -24,6 +24,10 @@ public static partial class TestEnv
         {
             if (_server == null)
             {
+                // The tests' own calls share the host with every console's polls, and Mono runs
+                // each web request on the pool, which grows slowly on two cores.
+                ServicePointManager.DefaultConnectionLimit = 100;
+                System.Threading.ThreadPool.SetMinThreads(64, 64);
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -49,7 +53,7 @@ public static partial class TestEnv
 
     /// <summary>Runs the client callbacks and the message loop until the condition holds or the
     /// time is up; returns the condition's last value.</summary>
-    public static bool Pump(Func<bool> until, int timeoutMs = 10000)
+    public static bool Pump(Func<bool> until, int timeoutMs = 20000)
     {
         EnsureAsync();
         DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
