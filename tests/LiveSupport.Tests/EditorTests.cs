@@ -20,27 +20,6 @@ namespace LiveSupport.Tests
             TestEnv.StopApp();
         }
 
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
-        static T Field<T>(object obj, string name)
-        {
-            for (Type t = obj.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-                if (f != null)
-                    return (T)f.GetValue(obj);
-            }
-            throw new MissingFieldException(name);
-        }
-
         static void Call(object obj, string method, object args)
         {
             typeof(HtmlControl).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obj, new[] { args });
@@ -49,7 +28,7 @@ namespace LiveSupport.Tests
         /// <summary>Presses keys in the editor: '\n' is Enter, '\r' Shift+Enter.</summary>
         static void Type(HtmlBox box, string keys)
         {
-            HtmlControl edit = Field<HtmlControl>(box, "editbox");
+            HtmlControl edit = TestEnv.Field<HtmlControl>(box, "editbox");
             foreach (char c in keys)
             {
                 if (c == '\n' || c == '\r')
@@ -75,7 +54,7 @@ namespace LiveSupport.Tests
 
         static void Click(HtmlBox box, string button)
         {
-            Field<ToolStripItem>(box, button).PerformClick();
+            TestEnv.Field<ToolStripItem>(box, button).PerformClick();
         }
 
         /// <summary>Runs click; while the dialog it opens is shown, runs step on it until true.</summary>
@@ -117,16 +96,16 @@ namespace LiveSupport.Tests
             Assert.True(TestEnv.Pump(() => MyApp.AppClient.FindCustomer(id) != null));
             MyApp.DoAcceptCustomer(id);
             ChannelMsg msg = null;
-            Assert.True(TestEnv.Pump(() => (msg = All(MyApp.ChatTabGroup).OfType<ChannelMsg>().FirstOrDefault(m => m.Client != MyApp.AppClient)) != null
+            Assert.True(TestEnv.Pump(() => (msg = TestEnv.All(MyApp.ChatTabGroup).OfType<ChannelMsg>().FirstOrDefault(m => m.Client != MyApp.AppClient)) != null
                 && msg.Client.IsConnected()));
-            HtmlBox box = All(msg).OfType<HtmlBox>().Single();
+            HtmlBox box = TestEnv.All(msg).OfType<HtmlBox>().Single();
 
             Type(box, "a<b\rc\n");
             Assert.True(TestEnv.Pump(() => TestEnv.Visitor("read", "id", id).Contains("Alice: a&lt;b<br>c")));
             Assert.Equal("", box.HTMLContent);
 
             TestEnv.Visitor("say", "id", id, "text", "Thanks <b>a lot</b>");
-            HtmlControl view = Field<HtmlControl>(msg, "viewBox");
+            HtmlControl view = TestEnv.Field<HtmlControl>(msg, "viewBox");
             Assert.True(TestEnv.Pump(() => view.Text.Contains("Ivy: Thanks a lot")));
         }
 
@@ -193,7 +172,7 @@ namespace LiveSupport.Tests
             using (SnippetsForm form = new SnippetsForm())
             {
                 form.Show();
-                Answer(Field<Button>(form, "addButton").PerformClick, "Greeting", "Hello <b>there</b>");
+                Answer(TestEnv.Field<Button>(form, "addButton").PerformClick, "Greeting", "Hello <b>there</b>");
             }
             TestEnv.StopApp();
 
@@ -201,7 +180,7 @@ namespace LiveSupport.Tests
             Assert.Equal(new[] { "Greeting" }, SnippetsForm.GetSnippetNames());
             HtmlBox box = NewBox();
             box.HTMLContent = "draft";
-            ToolStripDropDownButton snippets = Field<ToolStripDropDownButton>(box, "snippetsToolStripButton");
+            ToolStripDropDownButton snippets = TestEnv.Field<ToolStripDropDownButton>(box, "snippetsToolStripButton");
             snippets.ShowDropDown();
             snippets.DropDownItems[0].PerformClick();
             Assert.Equal("Hello <b>there</b>", box.HTMLContent);
@@ -209,8 +188,8 @@ namespace LiveSupport.Tests
             using (SnippetsForm form = new SnippetsForm())
             {
                 form.Show();
-                Field<ListView>(form, "listView1").Items[0].Selected = true;
-                Field<Button>(form, "removeButton").PerformClick();
+                TestEnv.Field<ListView>(form, "listView1").Items[0].Selected = true;
+                TestEnv.Field<Button>(form, "removeButton").PerformClick();
             }
             Assert.Null(MyApp.AppClient.MyInfo.PrivateProperties[SnippetsForm.PropertyName]);
         }
@@ -223,11 +202,11 @@ namespace LiveSupport.Tests
             using (UrlsForm form = new UrlsForm())
             {
                 form.Show();
-                Answer(Field<Button>(form, "addButton").PerformClick, "http://shop.test/a?b=1&c=2", "Shop");
+                Answer(TestEnv.Field<Button>(form, "addButton").PerformClick, "http://shop.test/a?b=1&c=2", "Shop");
             }
             HtmlBox box = NewBox();
             box.HTMLContent = "see ";
-            ToolStripDropDownButton urls = Field<ToolStripDropDownButton>(box, "urlsToolStripButton");
+            ToolStripDropDownButton urls = TestEnv.Field<ToolStripDropDownButton>(box, "urlsToolStripButton");
             urls.ShowDropDown();
             urls.DropDownItems[0].PerformClick();
             Assert.Equal("see <a href=\"http://shop.test/a?b=1&amp;c=2\" target=\"_blank\">Shop</a>", box.HTMLContent);
@@ -240,9 +219,9 @@ namespace LiveSupport.Tests
             HtmlBox box = NewBox();
             InDialog<KeyboardForm>(() => Click(box, "keyboardToolStripButton"), form =>
             {
-                All(form).OfType<Button>().Single(b => b.Text == "a").PerformClick();
-                All(form).OfType<CheckBox>().Single().Checked = true;
-                All(form).OfType<Button>().Single(b => b.Text == "7").PerformClick();
+                TestEnv.All(form).OfType<Button>().Single(b => b.Text == "a").PerformClick();
+                TestEnv.All(form).OfType<CheckBox>().Single().Checked = true;
+                TestEnv.All(form).OfType<Button>().Single(b => b.Text == "7").PerformClick();
                 form.DialogResult = DialogResult.OK;
                 return true;
             });
@@ -257,7 +236,7 @@ namespace LiveSupport.Tests
             InDialog<NetSpell.SpellChecker.SuggestionForm>(() => Click(box, "spellToolStripButton"), form =>
             {
                 Assert.Contains("spelling", form.Suggestions);
-                All(form).OfType<ListBox>().Single().SelectedItem = "spelling";
+                TestEnv.All(form).OfType<ListBox>().Single().SelectedItem = "spelling";
                 form.DialogResult = DialogResult.Yes;
                 return true;
             });

@@ -34,11 +34,6 @@ public class FormsTests : IDisposable
         TestEnv.StopApp();
     }
 
-    static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-    }
-
     static T Part<T>(Control parent) where T : Control
     {
         foreach (Control c in parent.Controls)
@@ -52,7 +47,7 @@ public class FormsTests : IDisposable
 
     static void ClickMenu(MainForm app, string item)
     {
-        Field<ToolStripMenuItem>(Part<MyMainMenu>(app), item).PerformClick();
+        TestEnv.Field<ToolStripMenuItem>(Part<MyMainMenu>(app), item).PerformClick();
     }
 
     static T Open<T>(MainForm app, string item) where T : Form
@@ -90,7 +85,7 @@ public class FormsTests : IDisposable
 
     static void Click(object form, string button)
     {
-        Field<Button>(form, button).PerformClick();
+        TestEnv.Field<Button>(form, button).PerformClick();
     }
 
     /// <summary>A visitor served by the agent: waits, is accepted, and says the text.</summary>
@@ -116,7 +111,7 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("alice", "alice123");
         string id = TestEnv.Visitor("visit", "name", "Vera", "department", "Support", "url", "http://shop/cart");
         VisitorsForm form = Open<VisitorsForm>(app, "viewVisitorsToolStripMenuItem");
-        ListView list = Field<ListView>(form, "listView1");
+        ListView list = TestEnv.Field<ListView>(form, "listView1");
         Func<ListViewItem> row = () => list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Text == "Vera");
         Assert.True(TestEnv.Pump(() => row() != null));
         Assert.Equal("Support", row().SubItems[2].Text);
@@ -139,13 +134,13 @@ public class FormsTests : IDisposable
         ServedVisitor(bob, "Otto", "Support", "not alice's");
 
         SessionsForm form = Open<SessionsForm>(app, "viewSessionsToolStripMenuItem");
-        ListView sessions = Field<ListView>(form, "listSessions");
+        ListView sessions = TestEnv.Field<ListView>(form, "listSessions");
         Assert.True(TestEnv.Pump(() => Rows(sessions, 0).Contains("Rita")));
         Assert.DoesNotContain("Otto", Rows(sessions, 0));
-        Assert.False(Field<Panel>(form, "panelSearch").Visible);
+        Assert.False(TestEnv.Field<Panel>(form, "panelSearch").Visible);
 
         sessions.Items.Cast<ListViewItem>().First(i => i.Text == "Rita").Selected = true;
-        ListView messages = Field<ListView>(form, "listMessages");
+        ListView messages = TestEnv.Field<ListView>(form, "listMessages");
         Assert.True(TestEnv.Pump(() => Rows(messages, 2).Contains("my order is late")));
         Assert.Equal("Rita", messages.Items.Cast<ListViewItem>().First(i => i.SubItems[2].Text == "my order is late").SubItems[1].Text);
         bob.Disconnect(true);
@@ -160,11 +155,11 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("admin", "admin123");
 
         SessionsForm form = Open<SessionsForm>(app, "findSessionsToolStripMenuItem");
-        Assert.True(Field<Panel>(form, "panelSearch").Visible);
-        ListView sessions = Field<ListView>(form, "listSessions");
+        Assert.True(TestEnv.Field<Panel>(form, "panelSearch").Visible);
+        ListView sessions = TestEnv.Field<ListView>(form, "listSessions");
         Assert.True(TestEnv.Pump(() => Rows(sessions, 0).Contains("Sam") && Rows(sessions, 0).Contains("Tom")));
 
-        Field<TextBox>(form, "textSearch").Text = "ZEBRA";
+        TestEnv.Field<TextBox>(form, "textSearch").Text = "ZEBRA";
         Click(form, "buttonSearch");
         Assert.True(TestEnv.Pump(() => sessions.Items.Count > 0));
         Assert.Equal(new[] { "Sam" }, Rows(sessions, 0));
@@ -178,12 +173,12 @@ public class FormsTests : IDisposable
         TestEnv.Visitor("feedback", "name", "Fay", "email", "fay@example.com", "title", "Closed?", "text", "Are you open\non Sunday?");
         MainForm app = TestEnv.StartApp("alice", "alice123");
         FeedbacksForm form = Open<FeedbacksForm>(app, "viewFeedbacksToolStripMenuItem");
-        ListView list = Field<ListView>(form, "listView1");
+        ListView list = TestEnv.Field<ListView>(form, "listView1");
         Assert.True(TestEnv.Pump(() => Rows(list, 0).Contains("Fay")));
         ListViewItem item = list.Items.Cast<ListViewItem>().First(i => i.Text == "Fay");
         Assert.Equal(new[] { "fay@example.com", "Closed?" }, new[] { item.SubItems[1].Text, item.SubItems[2].Text });
         item.Selected = true;
-        Assert.Equal("Are you open\r\non Sunday?", Field<TextBox>(form, "textContent").Text);
+        Assert.Equal("Are you open\r\non Sunday?", TestEnv.Field<TextBox>(form, "textContent").Text);
     }
 
     [Fact]
@@ -192,9 +187,9 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("bob", "bob123");
         Dialog<OptionsForm>(() => ClickMenu(app, "optionsToolStripMenuItem"), form =>
         {
-            Assert.Equal("general", Field<TabControl>(form, "tabControl1").SelectedTab.Name);
-            Field<CheckBox>(form, "checkWelcomeMessage").Checked = true;
-            Field<TextBox>(form, "textWelcomeMessageText").Text = "Hi, how can I help?";
+            Assert.Equal("general", TestEnv.Field<TabControl>(form, "tabControl1").SelectedTab.Name);
+            TestEnv.Field<CheckBox>(form, "checkWelcomeMessage").Checked = true;
+            TestEnv.Field<TextBox>(form, "textWelcomeMessageText").Text = "Hi, how can I help?";
             form.Controls.Find("AutoAcceptUsernames", true).OfType<TextBox>().Single().Text = "vip|gold";
             form.Controls.Find("AutoInviteSeconds", true).OfType<NumericUpDown>().Single().Value = 30;
             Click(form, "buttonOK");
@@ -209,11 +204,11 @@ public class FormsTests : IDisposable
         // The queue's Auto button opens the queue tab, filled from the saved options.
         Dialog<OptionsForm>(() => Click(Part<MyVisitorQueue>(app), "buttonAutoOption"), form =>
         {
-            TestEnv.Pump(() => Field<TabControl>(form, "tabControl1").SelectedTab.Name == "queue", 2000);
-            Assert.Equal("queue", Field<TabControl>(form, "tabControl1").SelectedTab.Name);
+            TestEnv.Pump(() => TestEnv.Field<TabControl>(form, "tabControl1").SelectedTab.Name == "queue", 2000);
+            Assert.Equal("queue", TestEnv.Field<TabControl>(form, "tabControl1").SelectedTab.Name);
             Assert.Equal("vip|gold", form.Controls.Find("AutoAcceptUsernames", true)[0].Text);
             Assert.Equal(30, form.Controls.Find("AutoInviteSeconds", true).OfType<NumericUpDown>().Single().Value);
-            Assert.True(Field<CheckBox>(form, "checkWelcomeMessage").Checked);
+            Assert.True(TestEnv.Field<CheckBox>(form, "checkWelcomeMessage").Checked);
         });
         // Bob's options go again, for the tests after this one.
         foreach (string name in new[] { "WelcomeMessage", "WelcomeMessageText", "AutoAcceptUsernames", "AutoInviteSeconds" })
@@ -231,10 +226,10 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("admin", "admin123");
         Dialog<SendAnnouncementForm>(() => ClickMenu(app, "sendAnnouncementToolStripMenuItem"), form =>
         {
-            Field<TextBox>(form, "textBox1").Text = "Server restarts at noon";
+            TestEnv.Field<TextBox>(form, "textBox1").Text = "Server restarts at noon";
             Click(form, "buttonSend");
         });
-        ListView notices = Field<ListView>(Part<MyNotifyList>(app), "listView1");
+        ListView notices = TestEnv.Field<ListView>(Part<MyNotifyList>(app), "listView1");
         Assert.True(TestEnv.Pump(() => got != null && Rows(notices, 1).Contains("Server restarts at noon")));
         Assert.Equal("Server restarts at noon", got);
         bob.Disconnect(true);
@@ -246,10 +241,10 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("admin", "admin123");
         Dialog<MonitorServerStatusForm>(() => ClickMenu(app, "monitorServerStatusToolStripMenuItem"), form =>
         {
-            Label visitors = Field<Label>(form, "valueVisitors");
-            Label waiting = Field<Label>(form, "valueWaiting");
+            Label visitors = TestEnv.Field<Label>(form, "valueVisitors");
+            Label waiting = TestEnv.Field<Label>(form, "valueWaiting");
             Assert.True(TestEnv.Pump(() => visitors.Text.Length > 0));
-            Assert.NotEqual("0", Field<Label>(form, "valueAgents").Text);
+            Assert.NotEqual("0", TestEnv.Field<Label>(form, "valueAgents").Text);
             int before = int.Parse(visitors.Text);
             int waitingBefore = int.Parse(waiting.Text);
             TestEnv.Visitor("wait", "id", Visit("name", "Mo", "department", "Sales"));
@@ -264,8 +259,8 @@ public class FormsTests : IDisposable
         MainForm app = TestEnv.StartApp("alice", "alice123");
         Dialog<AboutForm>(() => ClickMenu(app, "aboutToolStripMenuItem"), form =>
         {
-            Assert.Equal("LiveSupport", Field<Label>(form, "labelProduct").Text);
-            Assert.Contains(typeof(AboutForm).Assembly.GetName().Version.ToString(), Field<Label>(form, "labelVersion").Text);
+            Assert.Equal("LiveSupport", TestEnv.Field<Label>(form, "labelProduct").Text);
+            Assert.Contains(typeof(AboutForm).Assembly.GetName().Version.ToString(), TestEnv.Field<Label>(form, "labelVersion").Text);
         });
     }
 
@@ -276,7 +271,7 @@ public class FormsTests : IDisposable
         string id = Visit("name", "Ivy", "department", "Sales");
         TestEnv.Visitor("wait", "id", id);
         MyVisitorQueue queue = Part<MyVisitorQueue>(app);
-        ListView list = Field<ListView>(queue, "listView1");
+        ListView list = TestEnv.Field<ListView>(queue, "listView1");
         Assert.True(TestEnv.Pump(() => list.Items.Cast<ListViewItem>().Any(i => ((ChatCustomer)i.Tag).UserId == id)));
         ListViewItem item = list.Items.Cast<ListViewItem>().First(i => ((ChatCustomer)i.Tag).UserId == id);
         ChatCustomer cust = (ChatCustomer)item.Tag;
@@ -290,7 +285,7 @@ public class FormsTests : IDisposable
         item.Selected = true;
         Dialog<IgnoreForm>(() => Click(queue, "buttonIgnore"), form =>
         {
-            Assert.Equal(String.Format(form.UnignoreMessage, "Ivy"), Field<Label>(form, "labelMessage").Text);
+            Assert.Equal(String.Format(form.UnignoreMessage, "Ivy"), TestEnv.Field<Label>(form, "labelMessage").Text);
             Click(form, "buttonOK");
         });
         Assert.False(IgnoreForm.IsIgnore(cust));
@@ -302,15 +297,15 @@ public class FormsTests : IDisposable
         ChatClient bob = TestEnv.Connect("bob", "bob123");
         MainForm app = TestEnv.StartApp("admin", "admin123");
         MyAgentTree tree = Part<MyAgentTree>(app);
-        TreeView view = Field<TreeView>(tree, "treeView1");
+        TreeView view = TestEnv.Field<TreeView>(tree, "treeView1");
         Func<IEnumerable<TreeNode>, TreeNode> find = null;
         find = nodes => nodes.Cast<TreeNode>().Select(n => (n.Tag as XmlElement)?.GetAttribute("userid") == bob.MyInfo.UserId ? n : find(n.Nodes.Cast<TreeNode>())).FirstOrDefault(n => n != null);
         Assert.True(TestEnv.Pump(() => find(view.Nodes.Cast<TreeNode>()) != null));
         view.SelectedNode = find(view.Nodes.Cast<TreeNode>());
 
-        Dialog<SetAgentForm>(() => Field<ToolStripMenuItem>(tree, "setCustomerLimitToolStripMenuItem").PerformClick(), form =>
+        Dialog<SetAgentForm>(() => TestEnv.Field<ToolStripMenuItem>(tree, "setCustomerLimitToolStripMenuItem").PerformClick(), form =>
         {
-            Field<NumericUpDown>(form, "numericLimit").Value = 3;
+            TestEnv.Field<NumericUpDown>(form, "numericLimit").Value = 3;
             Click(form, "buttonOK");
         });
         Assert.True(TestEnv.Pump(() => bob.MyInfo.MaxCustomers == 3));
@@ -329,9 +324,9 @@ public class FormsTests : IDisposable
         using (ResourceGenerator generator = new ResourceGenerator())
         {
             generator.Show();
-            Field<TextBox>(generator, "textFile").Text = file;
+            TestEnv.Field<TextBox>(generator, "textFile").Text = file;
             Click(generator, "buttonGenerate");
-            Assert.Equal(String.Format(generator.ResultMessage, file), Field<Label>(generator, "labelResult").Text);
+            Assert.Equal(String.Format(generator.ResultMessage, file), TestEnv.Field<Label>(generator, "labelResult").Text);
         }
         string[] lines = File.ReadAllLines(file);
         Assert.Contains("SessionsForm.columnCustomer=Visitor", lines);
@@ -346,13 +341,13 @@ public class FormsTests : IDisposable
         {
             using (SessionsForm form = new SessionsForm())
             {
-                Assert.Equal("Visitor (fr)", Field<ColumnHeader>(form, "columnCustomer").Text);
-                Assert.Equal("Search (fr)", Field<Button>(form, "buttonSearch").Text);
+                Assert.Equal("Visitor (fr)", TestEnv.Field<ColumnHeader>(form, "columnCustomer").Text);
+                Assert.Equal("Search (fr)", TestEnv.Field<Button>(form, "buttonSearch").Text);
                 Assert.Equal("Chat Records (fr)", form.Text);
                 Assert.Equal("My Chat Records (fr)", form.AgentModeTitle);
             }
             using (MyAgentTree tree = new MyAgentTree())
-                Assert.Equal("Set Maximum Chat Limit (fr)", Field<ToolStripMenuItem>(tree, "setCustomerLimitToolStripMenuItem").Text);
+                Assert.Equal("Set Maximum Chat Limit (fr)", TestEnv.Field<ToolStripMenuItem>(tree, "setCustomerLimitToolStripMenuItem").Text);
             using (MyNotifyList list = new MyNotifyList())
                 Assert.Equal("Ligne 1\r\nC:\\temp", list.RetryConnectionMessage);
         }

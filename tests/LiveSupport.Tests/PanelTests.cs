@@ -19,28 +19,13 @@ namespace LiveSupport.Tests
         {
             // Closing the console leaves the tab's session connected; it would load later tests.
             if (_panel != null)
-                Field<ChatClient>(_panel, "_client").Disconnect(true);
+                TestEnv.Field<ChatClient>(_panel, "_client").Disconnect(true);
             TestEnv.StopApp();
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in All(c))
-                    yield return d;
-            }
-        }
-
-        static T Field<T>(object obj, string name)
-        {
-            return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
         }
 
         string Html(string id)
         {
-            var doc = (mshtml.DispHTMLDocument)All(_panel).OfType<HtmlControl>().Single().Document;
+            var doc = (mshtml.DispHTMLDocument)TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
             var element = doc.getElementById(id);
             return element == null ? null : element.innerText;
         }
@@ -62,8 +47,8 @@ namespace LiveSupport.Tests
             Assert.True(TestEnv.Pump(() => MyApp.AppClient.FindCustomer(id) != null));
             MyApp.DoAcceptCustomer(id);
             // The name without "(Offline)" shows once the tab's session has connected.
-            Assert.True(TestEnv.Pump(() => (_panel = All(MyApp.ChatTabGroup).OfType<MySupportPanel>().FirstOrDefault()) != null
-                && Html("DisplayName") == name && Field<ToolStripButton>(_panel, "detailsToolStripButton").Text == name));
+            Assert.True(TestEnv.Pump(() => (_panel = TestEnv.All(MyApp.ChatTabGroup).OfType<MySupportPanel>().FirstOrDefault()) != null
+                && Html("DisplayName") == name && TestEnv.Field<ToolStripButton>(_panel, "detailsToolStripButton").Text == name));
             _customer = MyApp.AppClient.FindCustomer(id);
         }
 
@@ -103,7 +88,7 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Ann", "customdata", "A-17", "question", "Where is my order?");
-            var details = Field<ToolStripButton>(_panel, "detailsToolStripButton");
+            var details = TestEnv.Field<ToolStripButton>(_panel, "detailsToolStripButton");
             Assert.Equal("Order Number", Html("CustomDataName"));
             Assert.Equal("A-17", Html("CustomData"));
             Assert.Equal("Where is my order?", Html("Question"));
@@ -119,11 +104,11 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             // As a server whose LS_CustomDataName is empty would have it.
-            Field<System.Collections.Specialized.NameValueCollection>(MyApp.AppClient, "_properties")["LS_CustomDataName"] = "";
+            TestEnv.Field<System.Collections.Specialized.NameValueCollection>(MyApp.AppClient, "_properties")["LS_CustomDataName"] = "";
             Accept("Bea", "customdata", "B-2");
-            var doc = (mshtml.DispHTMLDocument)All(_panel).OfType<HtmlControl>().Single().Document;
+            var doc = (mshtml.DispHTMLDocument)TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
             Assert.Equal("none", doc.getElementById("CustomDataRow").style.display);
-            Assert.DoesNotContain("B-2", All(_panel).OfType<HtmlControl>().Single().Text);
+            Assert.DoesNotContain("B-2", TestEnv.All(_panel).OfType<HtmlControl>().Single().Text);
         }
 
         [Fact]
@@ -131,7 +116,7 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Cy");
-            var rating = Field<ToolStripLabel>(_panel, "ratingLabel");
+            var rating = TestEnv.Field<ToolStripLabel>(_panel, "ratingLabel");
             TestEnv.Visitor("rate", "id", _customer.UserId, "rating", "4");
             Assert.True(TestEnv.Pump(() => rating.Text == _panel.RatingLevel4));
         }
@@ -141,7 +126,7 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Dee");
-            Field<ToolStripMenuItem>(_panel, "nudgeToolStripMenuItem").PerformClick();
+            TestEnv.Field<ToolStripMenuItem>(_panel, "nudgeToolStripMenuItem").PerformClick();
             Assert.True(TestEnv.Pump(() => VisitorRead().Contains("Alice: [BUZZ]")));
         }
 
@@ -150,9 +135,9 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Eve", "email", "eve@mail.test");
-            InDialog<CustomerDetailsForm>(Field<ToolStripButton>(_panel, "detailsToolStripButton").PerformClick, form =>
+            InDialog<CustomerDetailsForm>(TestEnv.Field<ToolStripButton>(_panel, "detailsToolStripButton").PerformClick, form =>
             {
-                object shown = All(form).OfType<PropertyGrid>().Single().SelectedObject;
+                object shown = TestEnv.All(form).OfType<PropertyGrid>().Single().SelectedObject;
                 return (string)TypeDescriptor.GetConverter(shown).GetProperties(shown)["Email"].GetValue(shown) == "eve@mail.test";
             });
         }
@@ -169,13 +154,13 @@ namespace LiveSupport.Tests
                 if (type == "LSAGENT_COMMAND" && ((string[])info1)[0] == "CUSTOMERDATA")
                     adminData = ((string[])info1)[2];
             };
-            var notes = Field<ToolStripButton>(_panel, "notetextButton");
+            var notes = TestEnv.Field<ToolStripButton>(_panel, "notetextButton");
             string afterFirst = null;
             int added = 0;
             InDialog<CustomerDataForm>(notes.PerformClick, form =>
             {
-                var list = All(form).OfType<ListView>().Single();
-                var box = All(form).OfType<TextBox>().Single();
+                var list = TestEnv.All(form).OfType<ListView>().Single();
+                var box = TestEnv.All(form).OfType<TextBox>().Single();
                 if (added == list.Items.Count && added < 2)
                 {
                     if (added == 1)
@@ -199,17 +184,17 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Gus");
-            var pane = All(MyApp.ChatTabGroup).OfType<CoBrowseCtrl>().Single();
+            var pane = TestEnv.All(MyApp.ChatTabGroup).OfType<CoBrowseCtrl>().Single();
             _panel.GetPushItem().PerformClick();
             Assert.True(TestEnv.Pump(() => pane.Visible));
             Assert.Equal("http://shop.test/cart", pane.Url);
             Assert.True(TestEnv.Pump(() => VisitorRead().Contains("[co-browse] http://shop.test/cart")));
 
             pane.Url = "http://shop.test/help";
-            All(pane).OfType<Button>().Single(b => b.Text == "Go").PerformClick();
+            TestEnv.All(pane).OfType<Button>().Single(b => b.Text == "Go").PerformClick();
             Assert.True(TestEnv.Pump(() => VisitorRead().Contains("[co-browse] http://shop.test/help")));
 
-            All(pane).OfType<Button>().Single(b => b.Text == "Stop").PerformClick();
+            TestEnv.All(pane).OfType<Button>().Single(b => b.Text == "Stop").PerformClick();
             Assert.True(TestEnv.Pump(() => !pane.Visible));
         }
 

@@ -31,24 +31,14 @@ public class QueueTests : IDisposable
         TestEnv.StopApp();
     }
 
-    static IEnumerable<Control> All(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
-    static T Field<T>(object obj, string name)
-    {
-        return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-    }
-
     static object Call(Type type, object obj, string name, params object[] args)
     {
         return type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).Invoke(obj, args);
     }
 
-    T Part<T>() where T : Control { return All(_form).OfType<T>().Single(); }
+    T Part<T>() where T : Control { return TestEnv.All(_form).OfType<T>().Single(); }
 
-    TabControl Tabs { get { return Field<TabControl>(MyApp.ChatTabGroup, "tabControl1"); } }
+    TabControl Tabs { get { return TestEnv.Field<TabControl>(MyApp.ChatTabGroup, "tabControl1"); } }
 
     TabPage Tab(string name) { return Tabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Text.StartsWith(name)); }
 
@@ -71,13 +61,13 @@ public class QueueTests : IDisposable
 
     ListViewItem Row(string id)
     {
-        return Field<ListView>(Part<MyVisitorQueue>(), "listView1").Items.Cast<ListViewItem>()
+        return TestEnv.Field<ListView>(Part<MyVisitorQueue>(), "listView1").Items.Cast<ListViewItem>()
             .FirstOrDefault(i => ((ChatCustomer)i.Tag).UserId == id);
     }
 
     bool Notice(string text)
     {
-        return Field<ListView>(Part<MyNotifyList>(), "listView1").Items.Cast<ListViewItem>()
+        return TestEnv.Field<ListView>(Part<MyNotifyList>(), "listView1").Items.Cast<ListViewItem>()
             .Any(i => i.SubItems.Count == 2 && i.SubItems[1].Text == text);
     }
 
@@ -123,7 +113,7 @@ public class QueueTests : IDisposable
 
     static bool ClickOK(Form form)
     {
-        All(form).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+        TestEnv.All(form).OfType<Button>().First(b => b.Text == "OK").PerformClick();
         return true;
     }
 
@@ -132,7 +122,7 @@ public class QueueTests : IDisposable
     {
         Func<TreeNodeCollection, IEnumerable<TreeNode>> flat = null;
         flat = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(flat(n.Nodes)));
-        TreeView tree = Field<TreeView>(Part<MyAgentTree>(), "treeView1");
+        TreeView tree = TestEnv.Field<TreeView>(Part<MyAgentTree>(), "treeView1");
         TreeNode node = flat(tree.Nodes).FirstOrDefault(n => n.Text == text);
         if (node != null)
             tree.SelectedNode = node;
@@ -145,7 +135,7 @@ public class QueueTests : IDisposable
         MyAgentTree tree = Part<MyAgentTree>();
         Assert.NotNull(Node(node));
         Call(typeof(MyAgentTree), tree, "customerMenu_Opening", null, new CancelEventArgs());
-        ToolStripMenuItem menu = Field<ToolStripMenuItem>(tree, item);
+        ToolStripMenuItem menu = TestEnv.Field<ToolStripMenuItem>(tree, item);
         (sub == null ? menu : menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == sub)).PerformClick();
     }
 
@@ -161,7 +151,7 @@ public class QueueTests : IDisposable
     /// <summary>The close button, focused as a click focuses it.</summary>
     static void CloseTab()
     {
-        Button close = Field<Button>(MyApp.ChatTabGroup, "button1");
+        Button close = TestEnv.Field<Button>(MyApp.ChatTabGroup, "button1");
         close.Focus();
         close.PerformClick();
     }
@@ -170,24 +160,24 @@ public class QueueTests : IDisposable
     public void QueueListsWaitingVisitorsOfMyDepartmentsAndAccepts()
     {
         Start("alice", "alice123");
-        Field<NameValueCollection>(MyApp.AppClient, "_properties")["LS_ShowAllCustomers"] = "False";
+        TestEnv.Field<NameValueCollection>(MyApp.AppClient, "_properties")["LS_ShowAllCustomers"] = "False";
         MyVisitorQueue queue = Part<MyVisitorQueue>();
         string dan = Waiting("Dan", "department", "Support"), bo = Waiting("Bo"), cy = Waiting("Cy");
         Assert.True(TestEnv.Pump(() => Row(bo) != null && Row(cy) != null));
         Assert.Null(Row(dan));
         Row(bo).Selected = true;
-        InDialog<CustomerDetailsForm>(Field<Button>(queue, "buttonDetails").PerformClick,
-            f => All(f).OfType<PropertyGrid>().Single().SelectedObject != null);
-        InDialog<IgnoreForm>(Field<Button>(queue, "buttonIgnore").PerformClick, ClickOK);
+        InDialog<CustomerDetailsForm>(TestEnv.Field<Button>(queue, "buttonDetails").PerformClick,
+            f => TestEnv.All(f).OfType<PropertyGrid>().Single().SelectedObject != null);
+        InDialog<IgnoreForm>(TestEnv.Field<Button>(queue, "buttonIgnore").PerformClick, ClickOK);
         Assert.Equal("Bo(Ignored)", Row(bo).Text);
-        Field<Button>(queue, "buttonAcceptFirst").PerformClick();
+        TestEnv.Field<Button>(queue, "buttonAcceptFirst").PerformClick();
         Assert.True(TestEnv.Pump(() => Row(cy) == null && Tab("Cy") != null));
 
         string eli = Waiting("Eli");
         Assert.True(TestEnv.Pump(() => Row(eli) != null));
         BalloonForm balloon = Application.OpenForms.OfType<BalloonForm>().Single();
-        Assert.Equal("Eli is waiting for help.", Field<Label>(balloon, "labelText").Text);
-        Field<Button>(balloon, "button1").PerformClick();
+        Assert.Equal("Eli is waiting for help.", TestEnv.Field<Label>(balloon, "labelText").Text);
+        TestEnv.Field<Button>(balloon, "button1").PerformClick();
         Assert.True(TestEnv.Pump(() => Row(eli) == null && Tab("Eli") != null && Tab("Eli") == Tabs.SelectedTab));
         TestEnv.Visitor("leave", "id", bo);
         Assert.True(TestEnv.Pump(() => Row(bo) == null));
@@ -201,15 +191,15 @@ public class QueueTests : IDisposable
         string id = Waiting("Flo");
         Assert.True(TestEnv.Pump(() => Row(id) != null));
         Row(id).Selected = true;
-        Field<Button>(Part<MyVisitorQueue>(), "buttonAccept").PerformClick();
+        TestEnv.Field<Button>(Part<MyVisitorQueue>(), "buttonAccept").PerformClick();
         Assert.True(TestEnv.Pump(() => Tab("Flo") != null && VisitorRead(id, "Alice: Welcome, I am Alice.")));
 
-        ChannelMsg msg = All(Tab("Flo")).OfType<ChannelMsg>().Single();
-        Field<HtmlBox>(msg, "htmlBox1").HTMLContent = "How can I help?";
-        Field<Button>(msg, "sendButton").PerformClick();
+        ChannelMsg msg = TestEnv.All(Tab("Flo")).OfType<ChannelMsg>().Single();
+        TestEnv.Field<HtmlBox>(msg, "htmlBox1").HTMLContent = "How can I help?";
+        TestEnv.Field<Button>(msg, "sendButton").PerformClick();
         Assert.True(TestEnv.Pump(() => VisitorRead(id, "Alice: How can I help?")));
         TestEnv.Visitor("say", "id", id, "text", "My order is late");
-        Assert.True(TestEnv.Pump(() => Field<HtmlControl>(msg, "viewBox").Text.Contains("Flo: My order is late")));
+        Assert.True(TestEnv.Pump(() => TestEnv.Field<HtmlControl>(msg, "viewBox").Text.Contains("Flo: My order is late")));
 
         // The count shows while another tab is selected, and goes when the tab is selected.
         Tabs.SelectedIndex = Tabs.TabPages.IndexOf(Tab("Flo")) == 0 ? 1 : 0;
@@ -225,7 +215,7 @@ public class QueueTests : IDisposable
     public void AutoAcceptRuleStopsAtTheChatLimitAnAdminSets()
     {
         Start("admin", "admin123");
-        InDialog<OptionsForm>(Field<Button>(Part<MyVisitorQueue>(), "buttonAutoOption").PerformClick, f =>
+        InDialog<OptionsForm>(TestEnv.Field<Button>(Part<MyVisitorQueue>(), "buttonAutoOption").PerformClick, f =>
         {
             f.Controls.Find("AutoAcceptUsernames", true).Single().Text = "gold|silver";
             return ClickOK(f);
@@ -233,7 +223,7 @@ public class QueueTests : IDisposable
         Assert.NotNull(Node("Administrator"));
         InDialog<SetAgentForm>(() => Call(typeof(MyAgentTree), Part<MyAgentTree>(), "setCustomerLimitToolStripMenuItem_Click", null, EventArgs.Empty), f =>
         {
-            Field<NumericUpDown>(f, "numericLimit").Value = 1;
+            TestEnv.Field<NumericUpDown>(f, "numericLimit").Value = 1;
             return ClickOK(f);
         });
         Assert.True(TestEnv.Pump(() => MyApp.AppClient.MyInfo.MaxCustomers == 1));
@@ -286,7 +276,7 @@ public class QueueTests : IDisposable
         Assert.Equal("Bob", Node("Lu").Parent.Text);
 
         MenuClick("Lu", "monitorToolStripMenuItem");
-        Func<ChatClient> client = () => All(Tab("Lu")).OfType<ChannelMsg>().Single().Client;
+        Func<ChatClient> client = () => TestEnv.All(Tab("Lu")).OfType<ChannelMsg>().Single().Client;
         Assert.True(TestEnv.Pump(() => Tab("Lu") != null && client().IsConnected()));
         Assert.True(client().MyInfo.AppearOffline);
         TestEnv.Pump(() => false, 1500);
@@ -296,7 +286,7 @@ public class QueueTests : IDisposable
         MenuClick("Lu", "joinToolStripMenuItem");
         Assert.True(TestEnv.Pump(() => VisitorRead(lu.UserId, "Administrator: Hi, this is the admin.")));
         InDialog<CustomerDetailsForm>(() => MenuClick("Lu", "detailsToolStripMenuItem"),
-            f => ((ChatCustomer)Field<object>(All(f).OfType<PropertyGrid>().Single().SelectedObject, "_target")).UserId == lu.UserId);
+            f => ((ChatCustomer)TestEnv.Field<object>(TestEnv.All(f).OfType<PropertyGrid>().Single().SelectedObject, "_target")).UserId == lu.UserId);
 
         ChatItem item = null;
         _bob.AttachChatEvent("ITEM", (n, t, i1, i2, i3) => item = (ChatItem)i1);
@@ -313,16 +303,16 @@ public class QueueTests : IDisposable
         // Bob hands one to the admin, whose notify list asks; yes opens the tab and moves the visitor.
         ChatCustomer ned = ServedBy(_bob, "Ned");
         _bob.TransferToSession(ned.UserId, "admin");
-        ConfirmCtrl confirm = All(Part<MyNotifyList>()).OfType<ConfirmCtrl>().Single();
+        ConfirmCtrl confirm = TestEnv.All(Part<MyNotifyList>()).OfType<ConfirmCtrl>().Single();
         Assert.True(TestEnv.Pump(() => confirm.Visible && confirm.Message == "Bob is transfering Ned to you."));
-        Field<Button>(confirm, "buttonOK").PerformClick();
+        TestEnv.Field<Button>(confirm, "buttonOK").PerformClick();
         Assert.True(TestEnv.Pump(() => Tab("Ned") != null && Node("Ned").Parent.Text == "Administrator"));
 
         // An invitation declined leaves the visitor where it was.
         int tabs = Tabs.TabCount;
         _bob.InviteToSession(mo.UserId, "admin");
         Assert.True(TestEnv.Pump(() => confirm.Visible && confirm.Message == "Bob is inviting you to help Mo."));
-        Field<Button>(confirm, "buttonCancel").PerformClick();
+        TestEnv.Field<Button>(confirm, "buttonCancel").PerformClick();
         TestEnv.Pump(() => false, 1500);
         Assert.Equal(tabs, Tabs.TabCount);
         Assert.Equal("Bob (Away)", Node("Mo").Parent.Text);
@@ -332,7 +322,7 @@ public class QueueTests : IDisposable
     public void AgentsChatTabHidesAndShowsAcrossReconnects()
     {
         Start("bob", "bob123");
-        ToolStripMenuItem item = Field<ToolStripMenuItem>(Part<MyMainMenu>(), "showAgentsChatToolStripMenuItem");
+        ToolStripMenuItem item = TestEnv.Field<ToolStripMenuItem>(Part<MyMainMenu>(), "showAgentsChatToolStripMenuItem");
         Func<bool, bool> stays = open =>
         {
             Assert.True(TestEnv.Pump(() => MyApp.ChatTabGroup.HasAgentsChat() == open));
@@ -373,7 +363,7 @@ public class QueueTests : IDisposable
         // What the rules queue for the server.
         Func<string, ChatCustomer, string> run = (type, c) =>
         {
-            List<string> queue = Field<List<string>>(client, "_queue");
+            List<string> queue = TestEnv.Field<List<string>>(client, "_queue");
             queue.Clear();
             Call(typeof(MyVisitorQueue), null, "AutoInviteOrAccept", type, c);
             return string.Concat(queue);

@@ -13,16 +13,6 @@ public class StartTests : IDisposable
         TestEnv.StopApp();
     }
 
-    static IEnumerable<Control> All(Control parent)
-    {
-        foreach (Control c in parent.Controls)
-        {
-            yield return c;
-            foreach (Control d in All(c))
-                yield return d;
-        }
-    }
-
     [Fact]
     public void LoginThenMainFormWithItsFiveParts()
     {
@@ -37,7 +27,7 @@ public class StartTests : IDisposable
         Assert.Equal(TestEnv.BaseUrl, MyApp.BaseUrl);
         Assert.True(MyApp.AppClient.IsConnected());
         Assert.Same(form, MyApp.MainForm);
-        var parts = All(form).ToList();
+        var parts = TestEnv.All(form).ToList();
         Assert.Single(parts.OfType<MyMainMenu>());
         Assert.Single(parts.OfType<MyAgentTree>());
         Assert.Single(parts.OfType<MyVisitorQueue>());
@@ -68,7 +58,7 @@ public class StartTests : IDisposable
     public void NotifyListShowsEachNoticeAsARow()
     {
         MainForm form = TestEnv.StartApp("alice", "alice123");
-        ListView list = All(form).OfType<MyNotifyList>().Single().Controls.OfType<ListView>().Single();
+        ListView list = TestEnv.All(form).OfType<MyNotifyList>().Single().Controls.OfType<ListView>().Single();
 
         string id = TestEnv.Visitor("visit", "name", "Cy", "department", "Sales");
         TestEnv.Visitor("wait", "id", id);

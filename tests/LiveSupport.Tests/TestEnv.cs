@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using LiveSupport;
@@ -115,5 +117,28 @@ public static partial class TestEnv
             web.Encoding = Encoding.UTF8;
             return web.DownloadString(url.ToString());
         }
+    }
+
+    /// <summary>Every control below parent, depth first.</summary>
+    public static IEnumerable<Control> All(Control parent)
+    {
+        foreach (Control c in parent.Controls)
+        {
+            yield return c;
+            foreach (Control d in All(c))
+                yield return d;
+        }
+    }
+
+    /// <summary>Reads a field of obj's class or of one of its bases, public or not.</summary>
+    public static T Field<T>(object obj, string name)
+    {
+        for (Type t = obj.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+            if (f != null)
+                return (T)f.GetValue(obj);
+        }
+        throw new MissingFieldException(obj.GetType().Name, name);
     }
 }
