@@ -57,29 +57,11 @@ namespace LiveSupport.Tests
             TestEnv.Field<ToolStripItem>(box, button).PerformClick();
         }
 
-        /// <summary>Runs click; while the dialog it opens is shown, runs step on it until true.</summary>
-        static void InDialog<T>(Action click, Func<T, bool> step) where T : Form
-        {
-            bool done = false;
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += delegate
-            {
-                AsyncManager.Process(false, TimeSpan.FromMilliseconds(10));
-                T form = Application.OpenForms.OfType<T>().LastOrDefault();
-                if (form != null && !done && (done = step(form)) && form.Modal && form.DialogResult == DialogResult.None)
-                    form.Close();
-            };
-            timer.Start();
-            click();
-            timer.Dispose();
-            Assert.True(done);
-        }
-
         /// <summary>Answers each prompt the click opens with the next value.</summary>
         static void Answer(Action click, params string[] values)
         {
             Queue<string> queue = new Queue<string>(values);
-            InDialog<PromptForm>(click, prompt =>
+            TestEnv.InDialog<PromptForm>(click, prompt =>
             {
                 prompt.Value = queue.Dequeue();
                 prompt.DialogResult = DialogResult.OK;
@@ -217,7 +199,7 @@ namespace LiveSupport.Tests
         public void KeyboardTextIsInsertedEncoded()
         {
             HtmlBox box = NewBox();
-            InDialog<KeyboardForm>(() => Click(box, "keyboardToolStripButton"), form =>
+            TestEnv.InDialog<KeyboardForm>(() => Click(box, "keyboardToolStripButton"), form =>
             {
                 TestEnv.All(form).OfType<Button>().Single(b => b.Text == "a").PerformClick();
                 TestEnv.All(form).OfType<CheckBox>().Single().Checked = true;
@@ -233,7 +215,7 @@ namespace LiveSupport.Tests
         {
             HtmlBox box = NewBox();
             box.HTMLContent = "a <b>speling</b> error";
-            InDialog<NetSpell.SpellChecker.SuggestionForm>(() => Click(box, "spellToolStripButton"), form =>
+            TestEnv.InDialog<NetSpell.SpellChecker.SuggestionForm>(() => Click(box, "spellToolStripButton"), form =>
             {
                 Assert.Contains("spelling", form.Suggestions);
                 TestEnv.All(form).OfType<ListBox>().Single().SelectedItem = "spelling";

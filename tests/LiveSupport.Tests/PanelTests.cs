@@ -52,37 +52,6 @@ namespace LiveSupport.Tests
             _customer = MyApp.AppClient.FindCustomer(id);
         }
 
-        /// <summary>Clicks, and while the dialog it opens is shown pumps the client and runs step
-        /// on it until step returns true; then the dialog is closed.</summary>
-        static void InDialog<T>(Action click, Func<T, bool> step) where T : Form
-        {
-            bool done = false;
-            Exception error = null;
-            DateTime end = DateTime.Now.AddSeconds(10);
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += delegate
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-                try
-                {
-                    AsyncManager.Process(false, TimeSpan.FromMilliseconds(10));
-                    done = form != null && step(form);
-                }
-                catch (Exception x)
-                {
-                    error = x;
-                }
-                if (form != null && (done || error != null || DateTime.Now > end))
-                    form.Close();
-            };
-            timer.Start();
-            click();
-            timer.Dispose();
-            if (error != null)
-                throw error;
-            Assert.True(done);
-        }
-
         [Fact]
         public void PanelShowsTheVisitorAndOfflineOnceTheVisitorLeaves()
         {
@@ -135,7 +104,7 @@ namespace LiveSupport.Tests
         {
             TestEnv.StartApp("alice", "alice123");
             Accept("Eve", "email", "eve@mail.test");
-            InDialog<CustomerDetailsForm>(TestEnv.Field<ToolStripButton>(_panel, "detailsToolStripButton").PerformClick, form =>
+            TestEnv.InDialog<CustomerDetailsForm>(TestEnv.Field<ToolStripButton>(_panel, "detailsToolStripButton").PerformClick, form =>
             {
                 object shown = TestEnv.All(form).OfType<PropertyGrid>().Single().SelectedObject;
                 return (string)TypeDescriptor.GetConverter(shown).GetProperties(shown)["Email"].GetValue(shown) == "eve@mail.test";
@@ -157,7 +126,7 @@ namespace LiveSupport.Tests
             var notes = TestEnv.Field<ToolStripButton>(_panel, "notetextButton");
             string afterFirst = null;
             int added = 0;
-            InDialog<CustomerDataForm>(notes.PerformClick, form =>
+            TestEnv.InDialog<CustomerDataForm>(notes.PerformClick, form =>
             {
                 var list = TestEnv.All(form).OfType<ListView>().Single();
                 var box = TestEnv.All(form).OfType<TextBox>().Single();

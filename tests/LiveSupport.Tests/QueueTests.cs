@@ -81,36 +81,6 @@ public class QueueTests : IDisposable
         TestEnv.Pump(() => false, 1500);
     }
 
-    /// <summary>Clicks; while the dialog it opens is up, pumps and runs step on it until true.</summary>
-    static void InDialog<T>(Action click, Func<T, bool> step) where T : Form
-    {
-        bool done = false;
-        Exception error = null;
-        DateTime end = DateTime.Now.AddSeconds(10);
-        var timer = new Timer { Interval = 50 };
-        timer.Tick += delegate
-        {
-            T form = Application.OpenForms.OfType<T>().LastOrDefault();
-            try
-            {
-                AsyncManager.Process(false, TimeSpan.FromMilliseconds(10));
-                done = done || (form != null && step(form));
-            }
-            catch (Exception x)
-            {
-                error = x;
-            }
-            if (form != null && form.Visible && (done || error != null || DateTime.Now > end))
-                form.Close();
-        };
-        timer.Start();
-        click();
-        timer.Dispose();
-        if (error != null)
-            throw error;
-        Assert.True(done);
-    }
-
     static bool ClickOK(Form form)
     {
         TestEnv.All(form).OfType<Button>().First(b => b.Text == "OK").PerformClick();
@@ -166,9 +136,9 @@ public class QueueTests : IDisposable
         Assert.True(TestEnv.Pump(() => Row(bo) != null && Row(cy) != null));
         Assert.Null(Row(dan));
         Row(bo).Selected = true;
-        InDialog<CustomerDetailsForm>(TestEnv.Field<Button>(queue, "buttonDetails").PerformClick,
+        TestEnv.InDialog<CustomerDetailsForm>(TestEnv.Field<Button>(queue, "buttonDetails").PerformClick,
             f => TestEnv.All(f).OfType<PropertyGrid>().Single().SelectedObject != null);
-        InDialog<IgnoreForm>(TestEnv.Field<Button>(queue, "buttonIgnore").PerformClick, ClickOK);
+        TestEnv.InDialog<IgnoreForm>(TestEnv.Field<Button>(queue, "buttonIgnore").PerformClick, ClickOK);
         Assert.Equal("Bo(Ignored)", Row(bo).Text);
         TestEnv.Field<Button>(queue, "buttonAcceptFirst").PerformClick();
         Assert.True(TestEnv.Pump(() => Row(cy) == null && Tab("Cy") != null));
@@ -215,13 +185,13 @@ public class QueueTests : IDisposable
     public void AutoAcceptRuleStopsAtTheChatLimitAnAdminSets()
     {
         Start("admin", "admin123");
-        InDialog<OptionsForm>(TestEnv.Field<Button>(Part<MyVisitorQueue>(), "buttonAutoOption").PerformClick, f =>
+        TestEnv.InDialog<OptionsForm>(TestEnv.Field<Button>(Part<MyVisitorQueue>(), "buttonAutoOption").PerformClick, f =>
         {
             f.Controls.Find("AutoAcceptUsernames", true).Single().Text = "gold|silver";
             return ClickOK(f);
         });
         Assert.NotNull(Node("Administrator"));
-        InDialog<SetAgentForm>(() => Call(typeof(MyAgentTree), Part<MyAgentTree>(), "setCustomerLimitToolStripMenuItem_Click", null, EventArgs.Empty), f =>
+        TestEnv.InDialog<SetAgentForm>(() => Call(typeof(MyAgentTree), Part<MyAgentTree>(), "setCustomerLimitToolStripMenuItem_Click", null, EventArgs.Empty), f =>
         {
             TestEnv.Field<NumericUpDown>(f, "numericLimit").Value = 1;
             return ClickOK(f);
@@ -285,7 +255,7 @@ public class QueueTests : IDisposable
 
         MenuClick("Lu", "joinToolStripMenuItem");
         Assert.True(TestEnv.Pump(() => VisitorRead(lu.UserId, "Administrator: Hi, this is the admin.")));
-        InDialog<CustomerDetailsForm>(() => MenuClick("Lu", "detailsToolStripMenuItem"),
+        TestEnv.InDialog<CustomerDetailsForm>(() => MenuClick("Lu", "detailsToolStripMenuItem"),
             f => ((ChatCustomer)TestEnv.Field<object>(TestEnv.All(f).OfType<PropertyGrid>().Single().SelectedObject, "_target")).UserId == lu.UserId);
 
         ChatItem item = null;
@@ -295,7 +265,7 @@ public class QueueTests : IDisposable
         ChatCustomer mo = ServedBy(MyApp.AppClient, "Mo");
         _bob.SetOnlineStatus("AWAY");
         Assert.True(TestEnv.Pump(() => MyApp.AppClient.FindUser("bob").OnlineStatus == "AWAY"));
-        InDialog<Form>(() => MenuClick("Mo", "transferToolStripMenuItem", "Bob(AWAY)"), f => f.Text == "Warning" && ClickOK(f));
+        TestEnv.InDialog<Form>(() => MenuClick("Mo", "transferToolStripMenuItem", "Bob(AWAY)"), f => f.Text == "Warning" && ClickOK(f));
         Assert.True(TestEnv.Pump(() => item != null && item.Args[2] == mo.UserId && item.Args[6] == "1"));
         _bob.AnswerGoSession(item.Args[1], true);
         Assert.True(TestEnv.Pump(() => Node("Mo") != null && Node("Mo").Parent.Text == "Bob (Away)"));

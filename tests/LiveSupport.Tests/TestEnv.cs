@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -140,5 +141,36 @@ public static partial class TestEnv
                 return (T)f.GetValue(obj);
         }
         throw new MissingFieldException(obj.GetType().Name, name);
+    }
+
+    /// <summary>Clicks; while the dialog it opens is up, pumps the client and runs step on the
+    /// topmost one until step returns true, then closes it.</summary>
+    public static void InDialog<T>(Action click, Func<T, bool> step) where T : Form
+    {
+        bool done = false;
+        Exception error = null;
+        DateTime end = DateTime.Now.AddSeconds(10);
+        var timer = new Timer { Interval = 50 };
+        timer.Tick += delegate
+        {
+            T form = Application.OpenForms.OfType<T>().LastOrDefault();
+            try
+            {
+                AsyncManager.Process(false, TimeSpan.FromMilliseconds(10));
+                done = done || (form != null && step(form));
+            }
+            catch (Exception x)
+            {
+                error = x;
+            }
+            if (form != null && form.Visible && (done || error != null || DateTime.Now > end))
+                form.Close();
+        };
+        timer.Start();
+        click();
+        timer.Dispose();
+        if (error != null)
+            throw error;
+        Assert.True(done);
     }
 }
