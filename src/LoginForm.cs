@@ -71,6 +71,11 @@ namespace LiveSupport
                     response.Close();
                 return false;
             }
+            catch (Exception err) when (err is UriFormatException || err is NotSupportedException)
+            {
+                labelError.Text = err.Message;
+                return false;
+            }
             MyApp.BaseUrl = url;
             MyApp.AppCookie = cookies;
             return true;
