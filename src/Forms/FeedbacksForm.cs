@@ -28,7 +28,18 @@ namespace LiveSupport.Forms
         private void FeedbacksForm_Load(object sender, EventArgs e)
         {
             MyApp.AppClient.AttachChatEvent("RAWSTCMSG", AppClient_Event_Raw);
-            Disposed += (s, args) => MyApp.AppClient.DetachChatEvent("RAWSTCMSG", AppClient_Event_Raw);
+            MyApp.AppClient.AttachChatEvent("FEEDBACK", AppClient_Event_Feedback);
+            Disposed += (s, args) =>
+            {
+                MyApp.AppClient.DetachChatEvent("RAWSTCMSG", AppClient_Event_Raw);
+                MyApp.AppClient.DetachChatEvent("FEEDBACK", AppClient_Event_Feedback);
+            };
+            AppClient_Event_Feedback(null, null, null, null, null);
+        }
+
+        // Loads the list, and loads it again whenever a visitor leaves a new feedback.
+        private void AppClient_Event_Feedback(string name, string type, object info1, object info2, object info3)
+        {
             MyApp.AppClient.PushCTSMessage("LSAGENT_COMMAND", null, "LOADFEEDBACKS");
         }
 
