@@ -31,6 +31,10 @@ namespace LiveSupport.Forms
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
+            // Mono keeps typed text out of Value until the arrows change it: take it as typed.
+            decimal typed;
+            if (decimal.TryParse(numericLimit.Text, out typed))
+                numericLimit.Value = Math.Min(Math.Max(typed, numericLimit.Minimum), numericLimit.Maximum);
             MyApp.AppClient.PushCTSMessage("LSAGENT_COMMAND", null, "SETAGENTLIMIT", _userid, numericLimit.Value.ToString("0"));
         }
 
