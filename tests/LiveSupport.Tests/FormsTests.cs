@@ -179,6 +179,9 @@ public class FormsTests : IDisposable
         Assert.Equal(new[] { "fay@example.com", "Closed?" }, new[] { item.SubItems[1].Text, item.SubItems[2].Text });
         item.Selected = true;
         Assert.Equal("Are you open\r\non Sunday?", TestEnv.Field<TextBox>(form, "textContent").Text);
+
+        TestEnv.Visitor("feedback", "name", "Gus", "email", "gus@example.com", "title", "Later", "text", "Call me");
+        Assert.True(TestEnv.Pump(() => Rows(list, 0).Contains("Gus")));
     }
 
     [Fact]
@@ -305,7 +308,7 @@ public class FormsTests : IDisposable
 
         Dialog<SetAgentForm>(() => TestEnv.Field<ToolStripMenuItem>(tree, "setCustomerLimitToolStripMenuItem").PerformClick(), form =>
         {
-            TestEnv.Field<NumericUpDown>(form, "numericLimit").Value = 3;
+            TestEnv.Field<NumericUpDown>(form, "numericLimit").Text = "3";
             Click(form, "buttonOK");
         });
         Assert.True(TestEnv.Pump(() => bob.MyInfo.MaxCustomers == 3));
