@@ -20,6 +20,8 @@ public class StartTests : IDisposable
         {
             Assert.False(login.Login(TestEnv.BaseUrl, "alice", "wrong"));
             Assert.Equal(login.LoginFailedMessage, login.Controls["labelError"].Text);
+            Assert.False(login.Login(TestEnv.BaseUrl.Substring("http://".Length), "alice", "alice123"));
+            Assert.NotEqual("", login.Controls["labelError"].Text);
         }
 
         MainForm form = TestEnv.StartApp("alice", "alice123");
