@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Media;
 using System.Net;
+using System.Threading;
 using System.Windows.Forms;
 using LiveSupport.Controls;
 
@@ -41,6 +42,7 @@ namespace LiveSupport
 
         static Dictionary<Type, Form> _singletons = new Dictionary<Type, Form>();
         static BalloonForm _balloon;
+        static Thread _soundThread;
 
         public static void Alert(string text, string title)
         {
@@ -101,21 +103,32 @@ namespace LiveSupport
             }
         }
 
+        /// <summary>
+        /// Plays the sound on a thread of its own and returns at once. A sound asked for while the
+        /// one before is still playing is skipped: with no sound device a sound may never end, and
+        /// it then holds that one thread only.
+        /// </summary>
         public static void PlaySound(string name)
         {
-            try
+            if (_soundThread != null && _soundThread.IsAlive)
+                return;
+            string file = CombineBaseDir("sounds/" + name + ".wav");
+            _soundThread = new Thread(() =>
             {
-                using (SoundPlayer player = new SoundPlayer(CombineBaseDir("sounds/" + name + ".wav")))
+                try
                 {
-                    // Loaded here, so a bad file throws now and not later on Play's own thread.
-                    player.Load();
-                    player.Play();
+                    using (SoundPlayer player = new SoundPlayer(file))
+                    {
+                        player.PlaySync();
+                    }
                 }
-            }
-            catch (Exception)
-            {
-                // A missing sound or sound device leaves the console silent.
-            }
+                catch (Exception)
+                {
+                    // A missing sound or sound device leaves the console silent.
+                }
+            });
+            _soundThread.IsBackground = true;
+            _soundThread.Start();
         }
 
         public static void DoAcceptCustomer(string userid)

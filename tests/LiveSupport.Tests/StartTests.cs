@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using LiveSupport;
@@ -71,5 +72,17 @@ public class StartTests : IDisposable
         // The empty item stays last, below the newest notice.
         Assert.Equal(1, list.Items[list.Items.Count - 1].SubItems.Count);
         TestEnv.Visitor("leave", "id", id);
+    }
+
+    [Fact]
+    public void RingsOfWaitingVisitorsHoldOneThreadAtMost()
+    {
+        TestEnv.StartApp("alice", "alice123");
+        int threads = Process.GetCurrentProcess().Threads.Count;
+        var ids = Enumerable.Range(0, 10).Select(i => TestEnv.Visitor("wait", "name", "Ring" + i, "department", "Sales")).ToList();
+        Assert.True(TestEnv.Pump(() => ids.All(id => MyApp.AppClient.FindCustomer(id) != null)));
+        TestEnv.Pump(() => false, 2000);
+        Assert.InRange(Process.GetCurrentProcess().Threads.Count, 0, threads + 2);
+        ids.ForEach(id => TestEnv.Visitor("leave", "id", id));
     }
 }

@@ -27,10 +27,6 @@ public static partial class TestEnv
         {
             if (_server == null)
             {
-                // The tests' own calls share the host with every console's polls, and Mono runs
-                // each web request on the pool, which grows slowly on two cores.
-                ServicePointManager.DefaultConnectionLimit = 100;
-                System.Threading.ThreadPool.SetMinThreads(64, 64);
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
