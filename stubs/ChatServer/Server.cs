@@ -16,7 +16,8 @@
 //        say id text -> "OK" (a message to the session)
 //        read id  -> every line the visitor's window received ("Alice: hello", notices), one a line
 //        rate id rating (0-5) -> "OK"                   acceptinvite id / rejectinvite id -> "OK"
-//        navigate id url -> "OK"                        feedback name email title text -> "OK"
+//        navigate id url -> "OK" (while co-browsing: COBROWSE_UPDATE [visitor id, url] to the session)
+//        feedback name email title text -> "OK"
 //        leave id -> "OK"
 // Times everywhere (props and xml attributes): ChatClient.TimeFormat, "yyyy-MM-dd HH:mm:ss", local.
 //
@@ -137,6 +138,7 @@ namespace ChatServer
         {
             public ChatCustomer C;
             public Session S;
+            public bool CoBrowsing;
             public List<string> Lines = new List<string>();
         }
 
@@ -713,6 +715,7 @@ namespace ChatServer
                         ToChannel(conn.Channel, M(cmd, null, me.Name, url));
                         Visitor sv = SessionVisitor(conn.Channel);
                         if (sv != null && cmd == "COBROWSE_UPDATE") sv.Lines.Add("[co-browse] " + url);
+                        else if (sv != null) sv.CoBrowsing = cmd == "COBROWSE_START";
                     }
                     break;
                 case "LOADSESSIONS":
@@ -970,6 +973,7 @@ namespace ChatServer
                 case "navigate":
                     v.C.Url = q["url"];
                     CustomerChanged(v, "UPDATED");
+                    if (v.CoBrowsing) ToChannel(session, M("COBROWSE_UPDATE", null, v.C.UserId, v.C.Url));
                     break;
                 case "leave":
                     if (v.C.Status == "SERVICE") ToChannel(session, M("USER_REMOVED", VisitorProps(v)));

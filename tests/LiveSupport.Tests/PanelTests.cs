@@ -162,6 +162,8 @@ namespace LiveSupport.Tests
             pane.Url = "http://shop.test/help";
             TestEnv.All(pane).OfType<Button>().Single(b => b.Text == "Go").PerformClick();
             Assert.True(TestEnv.Pump(() => VisitorRead().Contains("[co-browse] http://shop.test/help")));
+            TestEnv.Visitor("navigate", "id", _customer.UserId, "url", "http://shop.test/faq");
+            Assert.True(TestEnv.Pump(() => pane.Url == "http://shop.test/faq"));
 
             TestEnv.All(pane).OfType<Button>().Single(b => b.Text == "Stop").PerformClick();
             Assert.True(TestEnv.Pump(() => !pane.Visible));
