@@ -8,14 +8,14 @@
 //        client per Connect; a request of an ID the server does not know, without CONNECT, gets
 //        NOCONNECTION. A connection that has not polled for 30 seconds is dropped.
 //   GET  Visitor.ashx?action=A&id=..&...  (what a visitor's page sends; answers plain text, 404 for an
-//        unknown visitor):
+//        unknown visitor or a bad request):
 //        visit name email department url referrer question username customdata platform browser
 //              culture -> the new visitor's id (status VISIT: CUSTOMER_ADDED)
 //        wait id [question]  -> "OK" (status WAIT: CUSTOMER_UPDATED); wait without id, with the
 //              fields of visit -> the new visitor's id, added already waiting (CUSTOMER_ADDED, WAIT)
 //        say id text -> "OK" (a message to the session)
 //        read id  -> every line the visitor's window received ("Alice: hello", notices), one a line
-//        rate id rating (0-5) -> "OK"                   acceptinvite id / rejectinvite id -> "OK"
+//        rate id rating (0-5, else 404) -> "OK"         acceptinvite id / rejectinvite id -> "OK"
 //        navigate id url -> "OK" (while co-browsing: COBROWSE_UPDATE [visitor id, url] to the session)
 //        feedback name email title text -> "OK"
 //        leave id -> "OK"
@@ -883,7 +883,7 @@ namespace ChatServer
 
         // ---------------------------------------------------------------- visitors
 
-        /// <summary>Answers a Visitor.ashx request; null for an unknown visitor.</summary>
+        /// <summary>Answers a Visitor.ashx request; null for an unknown visitor or a bad request.</summary>
         string VisitorAction(NameValueCollection q, HttpListenerRequest request)
         {
             string action = q["action"];
@@ -953,7 +953,11 @@ namespace ChatServer
                 case "read":
                     return string.Join("\n", v.Lines);
                 case "rate":
-                    ToChannel(session, M("LSAGENTRATING", null, q["rating"]));
+                    {
+                        int rating;
+                        if (!int.TryParse(q["rating"], out rating) || rating < 0 || rating > 5) return null;
+                        ToChannel(session, M("LSAGENTRATING", null, q["rating"]));
+                    }
                     break;
                 case "acceptinvite":
                     if (v.C.Status != "INVITE") break;

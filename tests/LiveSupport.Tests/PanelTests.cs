@@ -86,6 +86,7 @@ namespace LiveSupport.Tests
             TestEnv.StartApp("alice", "alice123");
             Accept("Cy");
             var rating = TestEnv.Field<ToolStripLabel>(_panel, "ratingLabel");
+            Assert.Throws<System.Net.WebException>(() => TestEnv.Visitor("rate", "id", _customer.UserId, "rating", "abc"));
             TestEnv.Visitor("rate", "id", _customer.UserId, "rating", "4");
             Assert.True(TestEnv.Pump(() => rating.Text == _panel.RatingLevel4));
         }
