@@ -11,8 +11,9 @@
 //        unknown visitor or a bad request):
 //        visit name email department url referrer question username customdata platform browser
 //              culture -> the new visitor's id (status VISIT: CUSTOMER_ADDED)
-//        wait id [question]  -> "OK" (status WAIT: CUSTOMER_UPDATED); wait without id, with the
-//              fields of visit -> the new visitor's id, added already waiting (CUSTOMER_ADDED, WAIT)
+//        wait id [question]  -> "OK" (status WAIT, agent kept: the last who served it, if any:
+//              CUSTOMER_UPDATED); wait without id, with the fields of visit -> the new visitor's
+//              id, added already waiting (CUSTOMER_ADDED, WAIT)
 //        say id text -> "OK" (a message to the session)
 //        read id  -> every line the visitor's window received ("Alice: hello", notices), one a line
 //        rate id rating (0-5, else 404) -> "OK"         acceptinvite id / rejectinvite id -> "OK"
@@ -935,7 +936,8 @@ namespace ChatServer
             {
                 case "wait":
                     v.C.Status = "WAIT";
-                    v.C.AgentUserId = v.C.AgentUserName = null;
+                    v.C.AgentUserId = v.S.AgentId;
+                    v.C.AgentUserName = v.S.AgentName;
                     v.C.BeginTime = DateTime.Now;
                     if (q["question"] != null) v.C.Question = q["question"];
                     CustomerChanged(v, "UPDATED");

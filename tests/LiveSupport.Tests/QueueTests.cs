@@ -151,6 +151,8 @@ public class QueueTests : IDisposable
         Assert.True(TestEnv.Pump(() => Row(eli) == null && Tab("Eli") != null && Tab("Eli") == Tabs.SelectedTab));
         TestEnv.Visitor("leave", "id", bo);
         Assert.True(TestEnv.Pump(() => Row(bo) == null));
+        TestEnv.Visitor("wait", "id", cy);
+        Assert.True(TestEnv.Pump(() => Row(cy) != null && Row(cy).SubItems[2].Text == "Alice"));
     }
 
     [Fact]
