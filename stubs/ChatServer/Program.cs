@@ -6,7 +6,7 @@ namespace ChatServer
 {
     /// <summary>
     /// Runs the chat server stand-in: ChatServer.exe [data file]; the data file defaults to
-    /// chatserver.xml beside the program and gives the port.
+    /// chatserver.xml beside the program and gives the port and the cookie key.
     /// </summary>
     public static class Program
     {

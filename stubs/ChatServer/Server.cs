@@ -3,6 +3,8 @@
 //
 // HTTP
 //   POST Login.ashx        form username=..&password=..  -> 200 "OK" + cookie LiveSupportAuth, or 403.
+//        The cookie is the user name, ":" and the hex HMACSHA256 of the user name keyed with the data
+//        file's key, so it stays good across a restart of the server.
 //   POST ChatAjax.ashx?channel=NAME&connection=ID  (cookie needed, else 403). Body and answer: one
 //        ChatUtility.JoinToMsg message a line, each line Uri.EscapeDataString-ed. ID is chosen by the
 //        client per Connect; a request of an ID the server does not know, without CONNECT, gets
@@ -84,6 +86,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -157,13 +160,13 @@ namespace ChatServer
 
         string _dataFile;
         int _port;
+        byte[] _key;
         HttpListener _listener;
         object _lock = new object();
         int _nextId;
         NameValueCollection _settings = new NameValueCollection();
         List<Account> _accounts = new List<Account>();
         List<Department> _departments = new List<Department>();
-        Dictionary<string, Account> _tokens = new Dictionary<string, Account>();
         List<Connection> _conns = new List<Connection>();
         List<Visitor> _visitors = new List<Visitor>();
         List<Session> _sessions = new List<Session>();
@@ -178,6 +181,7 @@ namespace ChatServer
             _dataFile = dataFile;
             XElement root = XElement.Load(dataFile);
             _port = port > 0 ? port : (int)root.Attribute("port");
+            _key = Encoding.UTF8.GetBytes((string)root.Attribute("key"));
             foreach (XElement s in root.Element("settings").Elements("setting"))
             {
                 _settings[(string)s.Attribute("name")] = (string)s.Attribute("value");
@@ -300,16 +304,14 @@ namespace ChatServer
                     Reply(ctx, 403, "Forbidden");
                     return;
                 }
-                string token = Guid.NewGuid().ToString("N");
-                _tokens[token] = acc;
-                ctx.Response.AddHeader("Set-Cookie", "LiveSupportAuth=" + token + "; path=/");
+                ctx.Response.AddHeader("Set-Cookie", "LiveSupportAuth=" + Ticket(acc.Name) + "; path=/");
                 Reply(ctx, 200, "OK");
             }
             else if (path.EndsWith("/chatajax.ashx"))
             {
                 Cookie cookie = ctx.Request.Cookies["LiveSupportAuth"];
-                Account acc;
-                if (cookie == null || !_tokens.TryGetValue(cookie.Value, out acc))
+                Account acc = cookie == null ? null : _accounts.FirstOrDefault(a => cookie.Value == Ticket(a.Name));
+                if (acc == null)
                 {
                     Reply(ctx, 403, "Forbidden");
                     return;
@@ -324,6 +326,15 @@ namespace ChatServer
             else
             {
                 Reply(ctx, 404, "Not Found");
+            }
+        }
+
+        /// <summary>The login cookie of a user: name:hex HMACSHA256(key, name).</summary>
+        string Ticket(string name)
+        {
+            using (HMACSHA256 hmac = new HMACSHA256(_key))
+            {
+                return name + ":" + BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes(name))).Replace("-", "");
             }
         }
 

@@ -238,15 +238,35 @@ namespace LiveSupport.Tests
             alice.Disconnect(true);
         }
 
-        [Fact]
-        public void ServerNotListening_GivesConnectionError()
+        static int FreePort()
         {
-            TestEnv.EnsureAsync();
             System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
             int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            ChatClient client = new ChatClient("http://127.0.0.1:" + port + "/ChatAjax.ashx", "SupportAgent");
+            return port;
+        }
+
+        [Fact]
+        public void LoginCookie_HoldsAcrossARestartOfTheServer()
+        {
+            // A server started anew on the same data file, as after a restart, takes the first one's cookie.
+            var restarted = new ChatServer.Server(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatserver.xml"), FreePort());
+            restarted.Start();
+            ChatClient bob = new ChatClient(restarted.Url + "ChatAjax.ashx", "SupportAgent");
+            bob.CookieContainer = TestEnv.Login("bob", "bob123");
+            TestEnv.EnsureAsync();
+            bob.Connect();
+            Assert.True(TestEnv.Pump(bob.IsConnected));
+            bob.Disconnect(true);
+            restarted.Stop();
+        }
+
+        [Fact]
+        public void ServerNotListening_GivesConnectionError()
+        {
+            TestEnv.EnsureAsync();
+            ChatClient client = new ChatClient("http://127.0.0.1:" + FreePort() + "/ChatAjax.ashx", "SupportAgent");
             List<Ev> events = Record(client);
             client.Connect();
             Ev ev = WaitFor(events, e => e.Name == "CONNECTION" && e.Type != "CONNECTING");
