@@ -88,7 +88,9 @@ namespace LiveSupport.Controls
             _showing = true;
             if (Text != text)
                 Text = text;
-            Select(start, end - start);
+            // Selecting again what is selected would move the anchor to the start.
+            if (SelectionStart != start || SelectionLength != end - start)
+                Select(start, end - start);
             ScrollToCaret();
             _showing = false;
         }

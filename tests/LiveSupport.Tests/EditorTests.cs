@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using LiveSupport.Controls;
 using mshtml;
@@ -117,6 +118,26 @@ namespace LiveSupport.Tests
             Assert.Equal("hi <img title=\":-)\" width=\"19\" height=\"19\" src=\"images/msn/1.gif\" meaning=\"[MSNImage=1.gif]\">", box.HTMLContent);
             Type(box, "!");
             Assert.EndsWith("!", box.HTMLContent);
+        }
+
+        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11.so.6")] static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+        [Fact]
+        public void ShiftArrowsSelectAsInATextBox()
+        {
+            HtmlBox box = NewBox();
+            Type(box, "abc def");
+            // Keys go to the window with the X input focus (no window manager gives it one).
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XSetInputFocus(display, _form.Handle, 1, IntPtr.Zero);
+            XCloseDisplay(display);
+            TestEnv.Field<HtmlControl>(box, "editbox").Focus();
+            SendKeys.SendWait("+{LEFT}+{LEFT}+{LEFT}");
+            Assert.Equal("def", ((IHTMLTxtRange)box.Document.selection.createRange()).text);
+            SendKeys.SendWait("+{RIGHT}");
+            Assert.Equal("ef", ((IHTMLTxtRange)box.Document.selection.createRange()).text);
         }
 
         [Fact]
