@@ -251,7 +251,7 @@ namespace mshtml
                 return true;
             }
             int s = selStart, e = selEnd;
-            Replace(s, e, "<" + open + ">" + Fragment(s, e) + "</" + close + ">");
+            Replace(s, e, "<" + open + ">" + Fragment(s, e) + "</" + close + ">", true);
             Select(s, e);
             return true;
         }
@@ -288,11 +288,11 @@ namespace mshtml
                 Changed(this, EventArgs.Empty);
         }
 
-        // The body's content as atoms: each character of text, each <br> and each <img> is one.
-        internal List<HTMLElement> Leaves()
+        // The body's content (or top's) as atoms: each character of text, each <br> and each <img> is one.
+        internal List<HTMLElement> Leaves(HTMLElement top = null)
         {
             List<HTMLElement> list = new List<HTMLElement>();
-            _body.Collect(list);
+            (top ?? _body).Collect(list);
             return list;
         }
 
@@ -366,10 +366,10 @@ namespace mshtml
 
         /// <summary>
         /// Replaces the atoms from s to e with the HTML. It goes where the first replaced atom was
-        /// (keeping its formatting), or after the atom before s, inside that atom's element. The
-        /// caret then stands after what went in.
+        /// (keeping its formatting; when outer, outside the elements the atoms fill), or after the
+        /// atom before s, inside that atom's element. The caret then stands after what went in.
         /// </summary>
-        internal void Replace(int s, int e, string html)
+        internal void Replace(int s, int e, string html, bool outer = false)
         {
             Record();
             Split(s);
@@ -390,6 +390,11 @@ namespace mshtml
             HTMLElement at = removed.Count > 0 ? removed[0] : before;
             HTMLElement parent = after != null && removed.Count == 0 ? after.parent : at != null ? at.parent : _body;
             int index = after != null && removed.Count == 0 ? parent.nodes.IndexOf(after) + 1 : at != null ? parent.nodes.IndexOf(at) : parent.nodes.Count;
+            while (outer && parent != _body && Leaves(parent).TrueForAll(removed.Contains))
+            {
+                index = parent.parent.nodes.IndexOf(parent);
+                parent = parent.parent;
+            }
             foreach (HTMLElement n in removed)
                 n.parent.nodes.Remove(n);
             foreach (HTMLElement n in Parse(string.IsNullOrEmpty(html) ? "" : pendingOpen + html + pendingClose))

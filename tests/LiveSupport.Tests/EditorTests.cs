@@ -152,6 +152,10 @@ namespace LiveSupport.Tests
             Assert.Equal("hello <b>world</b>", box.HTMLContent);
             Click(box, "undoToolStripButton");
             Assert.Equal("hello world", box.HTMLContent);
+            box.HTMLContent = "<i>abc</i> def ghi";
+            ((IHTMLTxtRange)((HTMLElement)box.Document.body).createTextRange()).select();
+            Click(box, "underlineToolStripButton");
+            Assert.Equal("<u><i>abc</i> def ghi</u>", box.HTMLContent);
         }
 
         [Fact]
