@@ -115,7 +115,8 @@ namespace mshtml
         readonly List<KeyValuePair<string, object>> handlers = new List<KeyValuePair<string, object>>();
         readonly List<string[]> undo = new List<string[]>(), redo = new List<string[]>();
         internal int selStart, selEnd;
-        // Formatting asked for at a caret (execCommand with nothing selected) wraps what is put in next.
+        // Formatting asked for at a caret (execCommand with nothing selected) wraps what is put in next;
+        // a second request takes it back, and one at the end of a run of it ends the run (see Replace).
         string pendingOpen = "", pendingClose = "";
 
         /// <summary>Raised after every change of the content or the selection, so the host can show it.</summary>
@@ -246,8 +247,9 @@ namespace mshtml
         {
             if (selStart == selEnd)
             {
-                pendingOpen += "<" + open + ">";
-                pendingClose = "</" + close + ">" + pendingClose;
+                string tag = "<" + open + ">";
+                pendingOpen = pendingOpen.Contains(tag) ? pendingOpen.Replace(tag, "") : pendingOpen + tag;
+                pendingClose = pendingOpen.Contains(tag) ? "</" + close + ">" + pendingClose : pendingClose.Replace("</" + close + ">", "");
                 return true;
             }
             int s = selStart, e = selEnd;
@@ -367,7 +369,9 @@ namespace mshtml
         /// <summary>
         /// Replaces the atoms from s to e with the HTML. It goes where the first replaced atom was
         /// (keeping its formatting; when outer, outside the elements the atoms fill), or after the
-        /// atom before s, inside that atom's element. The caret then stands after what went in.
+        /// atom before s, inside that atom's element, unless that atom ends a link or a run of
+        /// formatting asked for again at the caret: then after it. The caret then stands after
+        /// what went in.
         /// </summary>
         internal void Replace(int s, int e, string html, bool outer = false)
         {
@@ -393,6 +397,13 @@ namespace mshtml
             while (outer && parent != _body && Leaves(parent).TrueForAll(removed.Contains))
             {
                 index = parent.parent.nodes.IndexOf(parent);
+                parent = parent.parent;
+            }
+            while (parent != _body && index == parent.nodes.Count && (parent.tag == "a" || pendingOpen.Contains("<" + parent.tag + ">")))
+            {
+                pendingOpen = pendingOpen.Replace("<" + parent.tag + ">", "");
+                pendingClose = pendingClose.Replace("</" + parent.tag + ">", "");
+                index = parent.parent.nodes.IndexOf(parent) + 1;
                 parent = parent.parent;
             }
             foreach (HTMLElement n in removed)

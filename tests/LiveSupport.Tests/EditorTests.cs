@@ -86,6 +86,14 @@ namespace LiveSupport.Tests
             Type(box, "a<b\rc\n");
             Assert.True(TestEnv.Pump(() => TestEnv.Visitor("read", "id", id).Contains("Alice: a&lt;b<br>c")));
             Assert.Equal("", box.HTMLContent);
+            Type(box, "plain ");
+            Click(box, "boldToolStripButton");
+            Type(box, "strong");
+            Click(box, "boldToolStripButton");
+            Click(box, "strikeToolStripButton");
+            Click(box, "strikeToolStripButton");
+            Type(box, " after\n");
+            Assert.True(TestEnv.Pump(() => TestEnv.Visitor("read", "id", id).Contains("Alice: plain <b>strong</b> after")));
 
             TestEnv.Visitor("say", "id", id, "text", "Thanks <b>a lot</b>");
             HtmlControl view = TestEnv.Field<HtmlControl>(msg, "viewBox");
@@ -217,6 +225,9 @@ namespace LiveSupport.Tests
             urls.ShowDropDown();
             urls.DropDownItems[0].PerformClick();
             Assert.Equal("see <a href=\"http://shop.test/a?b=1&amp;c=2\" target=\"_blank\">Shop</a>", box.HTMLContent);
+            urls.DropDownItems[0].PerformClick();
+            Type(box, "!");
+            Assert.EndsWith("Shop</a><a href=\"http://shop.test/a?b=1&amp;c=2\" target=\"_blank\">Shop</a>!", box.HTMLContent);
             MyApp.AppClient.SetPrivateProperty(UrlsForm.PropertyName, null);
         }
 
