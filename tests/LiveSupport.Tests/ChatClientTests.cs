@@ -238,20 +238,11 @@ namespace LiveSupport.Tests
             alice.Disconnect(true);
         }
 
-        static int FreePort()
-        {
-            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void LoginCookie_HoldsAcrossARestartOfTheServer()
         {
             // A server started anew on the same data file, as after a restart, takes the first one's cookie.
-            var restarted = new ChatServer.Server(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatserver.xml"), FreePort());
+            var restarted = new ChatServer.Server(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatserver.xml"), TestEnv.FreePort());
             restarted.Start();
             ChatClient bob = new ChatClient(restarted.Url + "ChatAjax.ashx", "SupportAgent");
             bob.CookieContainer = TestEnv.Login("bob", "bob123");
@@ -266,7 +257,7 @@ namespace LiveSupport.Tests
         public void ServerNotListening_GivesConnectionError()
         {
             TestEnv.EnsureAsync();
-            ChatClient client = new ChatClient("http://127.0.0.1:" + FreePort() + "/ChatAjax.ashx", "SupportAgent");
+            ChatClient client = new ChatClient("http://127.0.0.1:" + TestEnv.FreePort() + "/ChatAjax.ashx", "SupportAgent");
             List<Ev> events = Record(client);
             client.Connect();
             Ev ev = WaitFor(events, e => e.Name == "CONNECTION" && e.Type != "CONNECTING");

@@ -27,15 +27,20 @@ public static partial class TestEnv
         {
             if (_server == null)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                _server = new ChatServer.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatserver.xml"), port);
+                _server = new ChatServer.Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "chatserver.xml"), FreePort());
                 _server.Start();
             }
             return _server;
         }
+    }
+
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     public static string BaseUrl
