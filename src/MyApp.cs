@@ -43,6 +43,10 @@ namespace LiveSupport
         static Dictionary<Type, Form> _singletons = new Dictionary<Type, Form>();
         static BalloonForm _balloon;
         static Thread _soundThread;
+        /// <summary>
+        /// Longer than any notification sound; the queue rings every 5 seconds.
+        /// </summary>
+        static readonly TimeSpan SoundLimit = TimeSpan.FromSeconds(3);
 
         public static void Alert(string text, string title)
         {
@@ -105,19 +109,19 @@ namespace LiveSupport
 
         /// <summary>
         /// Plays the sound on a thread of its own and returns at once. A sound asked for while the
-        /// one before is still playing is skipped: with no sound device a sound may never end, and
-        /// it then holds that one thread only.
+        /// one before is still playing is skipped. With no sound device a sound never ends by
+        /// itself and keeps its thread busy, so each sound is stopped after SoundLimit.
         /// </summary>
         public static void PlaySound(string name)
         {
             if (_soundThread != null && _soundThread.IsAlive)
                 return;
-            string file = CombineBaseDir("sounds/" + name + ".wav");
+            SoundPlayer player = new SoundPlayer(CombineBaseDir("sounds/" + name + ".wav"));
             _soundThread = new Thread(() =>
             {
                 try
                 {
-                    using (SoundPlayer player = new SoundPlayer(file))
+                    using (player)
                     {
                         player.PlaySync();
                     }
@@ -129,6 +133,7 @@ namespace LiveSupport
             });
             _soundThread.IsBackground = true;
             _soundThread.Start();
+            AsyncManager.SetTimeout(SoundLimit, player.Stop);
         }
 
         public static void DoAcceptCustomer(string userid)

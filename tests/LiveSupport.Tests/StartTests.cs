@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using LiveSupport;
 using LiveSupport.Controls;
@@ -84,5 +86,8 @@ public class StartTests : IDisposable
         TestEnv.Pump(() => false, 2000);
         Assert.InRange(Process.GetCurrentProcess().Threads.Count, 0, threads + 2);
         ids.ForEach(id => TestEnv.Visitor("leave", "id", id));
+        // A sound that never ends by itself, as with no sound device, is stopped within the bound.
+        FieldInfo sound = typeof(MyApp).GetField("_soundThread", BindingFlags.NonPublic | BindingFlags.Static);
+        Assert.True(TestEnv.Pump(() => !((Thread)sound.GetValue(null)).IsAlive, 8000));
     }
 }
