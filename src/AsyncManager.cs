@@ -136,12 +136,18 @@ namespace LiveSupport
                 {
                     // Timeouts run only when the prepare queue is empty. The list is sorted by
                     // ascending Ticks, so the loop stops at the first entry still in the future.
+                    // The entry is taken under the lock that SetTimeoutInternal uses, since
+                    // SetTimeout may be called from a background thread.
                     while (firstTimeout != null && firstTimeout.Ticks < DateTime.Now.Ticks)
                     {
-                        var callback = firstTimeout;
-                        firstTimeout = firstTimeout.Next;
-                        if (firstTimeout == null)
-                            lastTimeout = null;
+                        TimeoutNode callback;
+                        lock (locktimeoutqueue)
+                        {
+                            callback = firstTimeout;
+                            firstTimeout = firstTimeout.Next;
+                            if (firstTimeout == null)
+                                lastTimeout = null;
+                        }
                         callback.Handler.Invoke();
                         var delta = DateTime.Now - start;
                         if (delta > timeout)

@@ -90,4 +90,31 @@ public class StartTests : IDisposable
         FieldInfo sound = typeof(MyApp).GetField("_soundThread", BindingFlags.NonPublic | BindingFlags.Static);
         Assert.True(TestEnv.Pump(() => !((Thread)sound.GetValue(null)).IsAlive, 8000));
     }
+
+    [Fact]
+    public void TimeoutsSetFromAnotherThreadAllRun()
+    {
+        TestEnv.EnsureAsync();
+        const int count = 3000000;
+        int ran = 0;
+        Exception error = null;
+        Thread setter = new Thread(() =>
+        {
+            try
+            {
+                for (int i = 0; i < count; i++)
+                    AsyncManager.SetTimeout(TimeSpan.Zero, () => ran++);
+            }
+            catch (Exception x)
+            {
+                error = x;
+            }
+        });
+        setter.Start();
+        while (setter.IsAlive)
+            AsyncManager.Process(true, TimeSpan.FromMilliseconds(10));
+        TestEnv.Pump(() => ran == count, 5000);
+        Assert.Null(error);
+        Assert.Equal(count, ran);
+    }
 }
