@@ -247,8 +247,9 @@ namespace LiveSupport {
         void spelling_DeletedWord(object sender, NetSpell.SpellChecker.SpellingEventArgs e) {
             IHTMLTxtRange range = ((IHTMLDOMNode)(editbox.Document as HTMLDocument).body).GetType().InvokeMember("createTextRange",
                         BindingFlags.InvokeMethod, null, editbox.Document.body, null) as IHTMLTxtRange;
-            // Flag 2 makes findText match whole words only.
-            if (range.findText(e.Word, e.WordIndex, 2)) {
+            // Flag 2 makes findText match whole words only. A count of 0 searches the whole range,
+            // here the body, where another count would limit the search to that many characters.
+            if (range.findText(e.Word, 0, 2)) {
                 range.text = "";
             }
             // Afterwards the caret goes back to the end of the content.
@@ -258,7 +259,7 @@ namespace LiveSupport {
         void spelling_ReplacedWord(object sender, NetSpell.SpellChecker.ReplaceWordEventArgs e) {
             IHTMLTxtRange range = ((IHTMLDOMNode)(editbox.Document as HTMLDocument).body).GetType().InvokeMember("createTextRange",
                         BindingFlags.InvokeMethod, null, editbox.Document.body, null) as IHTMLTxtRange;
-            if (range.findText(e.Word, e.WordIndex, 2)) {
+            if (range.findText(e.Word, 0, 2)) {
                 // The range is selected before its text is replaced.
                 range.select();
                 range.text = e.ReplacementWord;

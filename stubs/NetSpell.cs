@@ -61,21 +61,24 @@ namespace NetSpell.SpellChecker
 {
     public class SpellingEventArgs : EventArgs
     {
-        public SpellingEventArgs(string word, int wordIndex)
+        public SpellingEventArgs(string word, int wordIndex, int textIndex)
         {
             Word = word;
             WordIndex = wordIndex;
+            TextIndex = textIndex;
         }
 
         public string Word { get; }
-        /// <summary>The position of the word's first character in Text.</summary>
+        /// <summary>The number of the word among the words of Text, from 0.</summary>
         public int WordIndex { get; }
+        /// <summary>The position of the word's first character in Text.</summary>
+        internal int TextIndex { get; }
     }
 
     public class ReplaceWordEventArgs : SpellingEventArgs
     {
         public ReplaceWordEventArgs(string replacementWord, SpellingEventArgs e)
-            : base(e.Word, e.WordIndex)
+            : base(e.Word, e.WordIndex, e.TextIndex)
         {
             ReplacementWord = replacementWord;
         }
@@ -118,10 +121,11 @@ namespace NetSpell.SpellChecker
         List<SpellingEventArgs> FindMisspelledWords()
         {
             List<SpellingEventArgs> found = new List<SpellingEventArgs>();
-            foreach (Match m in wordPattern.Matches(Text ?? ""))
+            MatchCollection words = wordPattern.Matches(Text ?? "");
+            for (int i = 0; i < words.Count; i++)
             {
-                if (!Dictionary.Contains(m.Value))
-                    found.Add(new SpellingEventArgs(m.Value, m.Index));
+                if (!Dictionary.Contains(words[i].Value))
+                    found.Add(new SpellingEventArgs(words[i].Value, i, words[i].Index));
             }
             return found;
         }
@@ -136,19 +140,20 @@ namespace NetSpell.SpellChecker
             List<SpellingEventArgs> found = FindMisspelledWords();
             if (!ShowDialog)
                 return found.Count > 0;
-            int shift = 0;
+            int shift = 0, wordShift = 0;
             foreach (SpellingEventArgs f in found)
             {
-                SpellingEventArgs e = new SpellingEventArgs(f.Word, f.WordIndex + shift);
-                SuggestionForm.Offer(Text, e.WordIndex, e.Word, Dictionary.Suggest(e.Word));
+                SpellingEventArgs e = new SpellingEventArgs(f.Word, f.WordIndex + wordShift, f.TextIndex + shift);
+                SuggestionForm.Offer(Text, e.TextIndex, e.Word, Dictionary.Suggest(e.Word));
                 DialogResult choice = SuggestionForm.ShowDialog();
                 string replacement = choice == DialogResult.Yes ? SuggestionForm.ReplacementWord : choice == DialogResult.No ? "" : null;
                 if (choice == DialogResult.Cancel)
                     break;
                 if (replacement == null || replacement == e.Word)
                     continue;
-                Text = Text.Substring(0, e.WordIndex) + replacement + Text.Substring(e.WordIndex + e.Word.Length);
+                Text = Text.Substring(0, e.TextIndex) + replacement + Text.Substring(e.TextIndex + e.Word.Length);
                 shift += replacement.Length - e.Word.Length;
+                wordShift += wordPattern.Matches(replacement).Count - 1;
                 if (choice == DialogResult.Yes)
                     ReplacedWord?.Invoke(this, new ReplaceWordEventArgs(replacement, e));
                 else

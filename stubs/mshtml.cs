@@ -842,26 +842,24 @@ namespace mshtml
 
         /// <summary>
         /// Finds the text in the range (flags: 2 whole word, 4 match case) and moves the range onto
-        /// it. Of several matches, the last one starting at or before count is taken, else the first.
+        /// it. A count of 0 searches the range; another searches that many characters forward from
+        /// its start.
         /// </summary>
         public bool findText(string text, int count = 0, int flags = 0)
         {
             string atoms = doc.Atoms();
             StringComparison cmp = (flags & 4) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
-            int found = -1;
-            for (int i = atoms.IndexOf(text, start, cmp); i >= 0 && i + text.Length <= end; i = atoms.IndexOf(text, i + 1, cmp))
+            int limit = count == 0 ? end : Math.Min(atoms.Length, start + count);
+            for (int i = atoms.IndexOf(text, start, cmp); i >= 0 && i + text.Length <= limit; i = atoms.IndexOf(text, i + 1, cmp))
             {
                 bool whole = (i == 0 || !char.IsLetterOrDigit(atoms[i - 1])) && (i + text.Length == atoms.Length || !char.IsLetterOrDigit(atoms[i + text.Length]));
                 if ((flags & 2) != 0 && !whole)
                     continue;
-                if (found < 0 || i <= count)
-                    found = i;
+                start = i;
+                end = i + text.Length;
+                return true;
             }
-            if (found < 0)
-                return false;
-            start = found;
-            end = found + text.Length;
-            return true;
+            return false;
         }
     }
 

@@ -247,7 +247,7 @@ namespace LiveSupport.Tests
         }
 
         [Fact]
-        public void SpellCheckReplacementChangesTheEditorText()
+        public void SpellCheckReplacementAndDeletionChangeTheEditorText()
         {
             HtmlBox box = NewBox();
             box.HTMLContent = "a <b>speling</b> error";
@@ -259,6 +259,14 @@ namespace LiveSupport.Tests
                 return true;
             });
             Assert.Equal("a <b>spelling</b> error", box.HTMLContent);
+
+            box.HTMLContent = "we will surely chek it";
+            TestEnv.InDialog<NetSpell.SpellChecker.SuggestionForm>(() => Click(box, "spellToolStripButton"), form =>
+            {
+                form.DialogResult = DialogResult.No;
+                return true;
+            });
+            Assert.Equal("we will surely  it", box.HTMLContent);
         }
 
         [Theory]
