@@ -91,7 +91,12 @@ namespace LiveSupport {
 
         }
         void HandleKeyUpEvent(object sender, EventArgs args) {
-            IHTMLTxtRange range = (IHTMLTxtRange)this.editbox.Document.selection.createRange();
+            // A selected image gives a control range, which holds no text to look at.
+            IHTMLTxtRange range = this.editbox.Document.selection.createRange() as IHTMLTxtRange;
+            if (range == null) {
+                OnContentChanged(EventArgs.Empty);
+                return;
+            }
             IHTMLTxtRange range2 = range.duplicate();
             // Moving back six characters and then extending the end six forward gives a window of
             // up to six characters ending at the caret, e.g. "abc:-)" when the caret sits right
