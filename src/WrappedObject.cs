@@ -183,7 +183,7 @@ namespace LiveSupport
         {
             get
             {
-                return WrappedObject.WrapType(_arrtype);
+                return WrappedObject.WrapType(_arrtype.GetElementType());
             }
         }
 

@@ -387,5 +387,12 @@ public class FormsTests : IDisposable
         object first = items[0].GetValue(children);
         Assert.Equal("a", converter.GetProperties(first)["Name"].GetValue(first));
         Assert.Null(items[1].GetValue(children));
+
+        // The items of a wrapped array of a system type keep their own type, so the grid gives
+        // them its own editors.
+        object tags = Activator.CreateInstance(wrapped.GetType(), new object[] { new[] { "x" } });
+        PropertyDescriptor tag = converter.GetProperties(tags)[0];
+        Assert.Equal(typeof(string), tag.PropertyType);
+        Assert.Equal("x", tag.GetValue(tags));
     }
 }
