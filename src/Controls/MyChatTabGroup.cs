@@ -165,8 +165,8 @@ namespace LiveSupport.Controls
             public Splitter CoSpliter;
             TabControl tabctrl;
             /// <summary>
-            /// Counts the customer's messages. It is reset only in OnSelected and is shown in the
-            /// title while another tab is selected, e.g. "Ann(3)".
+            /// Counts the customer's messages that come while another tab is selected. It is reset
+            /// only in OnSelected and is shown in the title meanwhile, e.g. "Ann(3)".
             /// </summary>
             int _blurmsgcount;
 
@@ -181,8 +181,8 @@ namespace LiveSupport.Controls
                 Client.ConnectAppearOffline = appearOffline;
                 MySupportPanel panel = new MySupportPanel();
                 panel.CoBrowseClick += new EventHandler(pane_CoBrowseClick);
-                panel.SetInfo(Customer, Client, MsgCtrl);
                 MsgCtrl = new ChannelMsg();
+                panel.SetInfo(Customer, Client, MsgCtrl);
                 MsgCtrl.Dock = DockStyle.Fill;
                 this.Controls.Add(MsgCtrl);
                 MsgCtrl.CannedUser = cust.DisplayName;
@@ -227,9 +227,9 @@ namespace LiveSupport.Controls
                     ChatMessage msg = info1 as ChatMessage;
                     if (msg != null && msg.Sender != null && string.Equals(msg.Sender.UserId, Customer.UserId, StringComparison.OrdinalIgnoreCase))
                     {
-                        _blurmsgcount++;
                         if (this.tabctrl.SelectedTab != this)
                         {
+                            _blurmsgcount++;
                             this.Text = Customer.DisplayName + "(" + _blurmsgcount + ")";
                         }
                     }

@@ -173,10 +173,11 @@ public class QueueTests : IDisposable
         TestEnv.Visitor("say", "id", id, "text", "My order is late");
         Assert.True(TestEnv.Pump(() => TestEnv.Field<HtmlControl>(msg, "viewBox").Text.Contains("Flo: My order is late")));
 
-        // The count shows while another tab is selected, and goes when the tab is selected.
+        // The count of messages that came while another tab is selected shows, and goes when the
+        // tab is selected.
         Tabs.SelectedIndex = Tabs.TabPages.IndexOf(Tab("Flo")) == 0 ? 1 : 0;
         TestEnv.Visitor("say", "id", id, "text", "Hello?");
-        Assert.True(TestEnv.Pump(() => Tab("Flo").Text == "Flo(2)"));
+        Assert.True(TestEnv.Pump(() => Tab("Flo").Text == "Flo(1)"));
         Tabs.SelectedTab = Tab("Flo");
         Assert.Equal("Flo", Tab("Flo").Text);
         CloseTab();
