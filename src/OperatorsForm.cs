@@ -81,7 +81,7 @@ namespace LiveSupport
                 switch (type)
                 {
                     case "JOIN":
-                        this.InsertOperator(oper);
+                        this.AddOperator(oper);
                         break;
                     case "DROP":
                     case "LEAVE":

@@ -210,7 +210,8 @@ namespace LiveSupport.Controls {
 						// agent menu.
 						node.ContextMenuStrip = myinfoMenu;
 						node.ForeColor = Color.Red;
-						node.NodeFont = new Font(treeView1.Font, FontStyle.Bold);
+						if (node.NodeFont == null)
+							node.NodeFont = new Font(treeView1.Font, FontStyle.Bold);
 						if (MyApp.AppClient.MyInfo.AppearOffline) {
 							node.Text = MyApp.AppClient.MyInfo.DisplayName + " (appear offline)";
 						}
