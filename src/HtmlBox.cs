@@ -46,7 +46,7 @@ namespace LiveSupport {
             object thisMissing = System.Reflection.Missing.Value;
             IHTMLDocument2 doc;
             {
-                doc = (IHTMLDocument2)(this.editbox.Document);
+                doc = this.editbox.Document;
                 // The document is rebuilt from scratch so its head carries a base href and the
                 // stylesheet. The base href lets relative image paths such as images/msn/... load.
                 doc.open("about:blank", thisMissing, thisMissing, thisMissing);
@@ -55,10 +55,10 @@ namespace LiveSupport {
                 doc.write("<link rel=stylesheet href='file:///" + MyApp.CombineBaseDir("style.css").Replace('\\', '/') + "'/>");
                 doc.write("</head><body style='overflow-y:scroll;' scroll='true'></body></html>");
                 doc.close();
-                (this.editbox.Document as DispHTMLDocument).body.style.margin = "4px";
-                (((DispHTMLDocument)(this.editbox.Document)).body as IHTMLElement3).contentEditable = "true";
-                (this.editbox.Document as DispHTMLDocument).attachEvent("onkeypress", new DelegateDispatcher(HandleKeyEvent, this, EventArgs.Empty));
-                (this.editbox.Document as DispHTMLDocument).attachEvent("onkeyup", new DelegateDispatcher(HandleKeyUpEvent, this, EventArgs.Empty));
+                this.editbox.Document.body.style.margin = "4px";
+                (this.editbox.Document.body as IHTMLElement3).contentEditable = "true";
+                this.editbox.Document.attachEvent("onkeypress", new DelegateDispatcher(HandleKeyEvent, this, EventArgs.Empty));
+                this.editbox.Document.attachEvent("onkeyup", new DelegateDispatcher(HandleKeyUpEvent, this, EventArgs.Empty));
 
             }
         }
@@ -76,10 +76,10 @@ namespace LiveSupport {
             if (HTMLKeyPress != null) {
                 HTMLKeyPress(this, EventArgs.Empty);
             }
-            // For Enter (key code 13), Shift+Enter and Ctrl+Enter keep the browser's own line
+            // For Enter, Shift+Enter and Ctrl+Enter keep the browser's own line
             // break. Plain Enter is cancelled and raised as HTMLEnterKeyPress instead.
             // HTMLKeyPress has already fired for every key, Enter included.
-            if (this.editbox.Window.@event.keyCode == 13) {
+            if (this.editbox.Window.@event.keyCode == (int)Keys.Enter) {
                 if (this.editbox.Window.@event.shiftKey || this.editbox.Window.@event.ctrlKey) {
                     return;
                 }
@@ -123,13 +123,13 @@ namespace LiveSupport {
         }
 
         void MoveToEnd() {
-            (editbox.Document as DispHTMLDocument).focus();
+            editbox.Document.focus();
             // When the selection is not a text range, the "as" cast yields null and a text range
             // over the whole body is used instead.
             IHTMLTxtRange range = (editbox.Document.selection.createRange() as IHTMLTxtRange);
             if (range == null) {
                 range = (
-                    IHTMLTxtRange)(((editbox.Document as DispHTMLDocument).body as IHTMLDOMNode).GetType().InvokeMember("createTextRange", BindingFlags.InvokeMethod, null, (editbox.Document as DispHTMLDocument).body, null));
+                    IHTMLTxtRange)(editbox.Document.body.GetType().InvokeMember("createTextRange", BindingFlags.InvokeMethod, null, editbox.Document.body, null));
             }
             // A large word count pushes the end past the content. collapse(false) then puts the
             // caret at that end.
@@ -157,7 +157,7 @@ namespace LiveSupport {
         public string HTMLContent {
 
             get {
-                return ((DispHTMLDocument)(this.editbox.Document)).body.innerHTML;
+                return this.editbox.Document.body.innerHTML;
             }
             set {
                 // Null is treated as empty. The caret then moves to the end and ContentChanged is
@@ -165,7 +165,7 @@ namespace LiveSupport {
                 if (value == null) {
                     value = "";
                 }
-                ((DispHTMLDocument)(this.editbox.Document)).body.innerHTML = value;
+                this.editbox.Document.body.innerHTML = value;
                 MoveToEnd();
                 OnContentChanged(EventArgs.Empty);
             }
@@ -175,13 +175,13 @@ namespace LiveSupport {
         public string TextContent {
 
             get {
-                return ((DispHTMLDocument)(this.editbox.Document)).body.innerText;
+                return this.editbox.Document.body.innerText;
             }
             set {
                 if (value == null) {
                     value = "";
                 }
-                ((DispHTMLDocument)(this.editbox.Document)).body.innerText = value;
+                this.editbox.Document.body.innerText = value;
                 MoveToEnd();
                 OnContentChanged(EventArgs.Empty);
             }
@@ -194,8 +194,8 @@ namespace LiveSupport {
             }
             IHTMLTxtRange range = this.editbox.Document.selection.createRange() as IHTMLTxtRange;
             if (range == null) {
-                range = ((this.editbox.Document as DispHTMLDocument).body as IHTMLDOMNode).GetType().InvokeMember("createTextRange",
-                        BindingFlags.InvokeMethod, null, (this.editbox.Document as DispHTMLDocument).body, null) as IHTMLTxtRange;
+                range = this.editbox.Document.body.GetType().InvokeMember("createTextRange",
+                        BindingFlags.InvokeMethod, null, this.editbox.Document.body, null) as IHTMLTxtRange;
             }
             // Inserts at the caret or replaces the current selection.
             range.pasteHTML(html);
@@ -250,7 +250,7 @@ namespace LiveSupport {
 
 
         void spelling_DeletedWord(object sender, NetSpell.SpellChecker.SpellingEventArgs e) {
-            IHTMLTxtRange range = ((IHTMLDOMNode)(editbox.Document as HTMLDocument).body).GetType().InvokeMember("createTextRange",
+            IHTMLTxtRange range = editbox.Document.body.GetType().InvokeMember("createTextRange",
                         BindingFlags.InvokeMethod, null, editbox.Document.body, null) as IHTMLTxtRange;
             // Flag 2 makes findText match whole words only. A count of 0 searches the whole range,
             // here the body, where another count would limit the search to that many characters.
@@ -262,7 +262,7 @@ namespace LiveSupport {
         }
 
         void spelling_ReplacedWord(object sender, NetSpell.SpellChecker.ReplaceWordEventArgs e) {
-            IHTMLTxtRange range = ((IHTMLDOMNode)(editbox.Document as HTMLDocument).body).GetType().InvokeMember("createTextRange",
+            IHTMLTxtRange range = editbox.Document.body.GetType().InvokeMember("createTextRange",
                         BindingFlags.InvokeMethod, null, editbox.Document.body, null) as IHTMLTxtRange;
             if (range.findText(e.Word, 0, 2)) {
                 // The range is selected before its text is replaced.
@@ -385,7 +385,7 @@ namespace LiveSupport {
                     item.Text = title;
                     item.ToolTipText = url;
                 }
-                item.Image = Properties.Resources.smalllink; ;
+                item.Image = Properties.Resources.smalllink;
                 item.Tag = url;
                 item.Click += new EventHandler(urlMenu_Click);
                 this.urlsToolStripButton.DropDownItems.Add(item);

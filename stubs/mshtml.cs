@@ -44,10 +44,6 @@ namespace mshtml
         string contentEditable { get; set; }
     }
 
-    public interface IHTMLDOMNode
-    {
-    }
-
     public interface IHTMLStyle
     {
         string margin { get; set; }
@@ -491,7 +487,7 @@ namespace mshtml
     }
 
     /// <summary>An element, or a text node (tag "#text").</summary>
-    public class HTMLElement : IHTMLElement, IHTMLElement3, IHTMLDOMNode
+    public class HTMLElement : IHTMLElement, IHTMLElement3
     {
         static readonly string[] blocks = { "p", "div", "tr", "table", "li", "ul", "ol", "h1", "h2", "h3", "h4", "h5", "h6", "blockquote", "pre", "hr" };
         static readonly string[] unseen = { "head", "script", "style", "title" };

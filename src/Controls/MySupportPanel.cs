@@ -73,7 +73,7 @@ namespace LiveSupport.Controls
 		        {
 			        // With no custom data name configured, the whole row is hidden instead of
 			        // being shown empty.
-			        var customDataRow = ((mshtml.DispHTMLDocument)htmlControl1.Document).getElementById("CustomDataRow");
+			        var customDataRow = htmlControl1.Document.getElementById("CustomDataRow");
 			        if (customDataRow != null) customDataRow.style.display = "none";
 		        }
 		        this.SetHtmlText("Question", customer.Question);
@@ -90,7 +90,7 @@ namespace LiveSupport.Controls
 
         private void SetHtmlText(String name, String text)
         {
-	        var element = ((mshtml.DispHTMLDocument)htmlControl1.Document).getElementById(name);
+	        var element = htmlControl1.Document.getElementById(name);
 	        // A missing element is skipped, and null text shows as empty.
 	        if (element != null) element.innerText = text ?? "";
         }
@@ -101,16 +101,16 @@ namespace LiveSupport.Controls
 	        {
 		        if (type == "LSAGENT_COMMAND")
 		        {
-			        String[] pairs = (String[])info1;
-			        switch (pairs[0])
+			        String[] args = (String[])info1;
+			        switch (args[0])
 			        {
 				        case "CUSTOMERDATA":
 					        // AppClient serves every panel, so replies for other visitors are
 					        // ignored.
-					        if (pairs[1] == this._customer.UserId)
+					        if (args[1] == this._customer.UserId)
 					        {
 						        var cinfo = new CustomerData();
-						        cinfo.FromXml(pairs[2]);
+						        cinfo.FromXml(args[2]);
 						        if (cinfo.Note.Count == 0)
 						        {
 							        notetextButton.Text = "Notes";
@@ -151,12 +151,12 @@ namespace LiveSupport.Controls
 	        }
 	        if (name == "RAWSTCMSG")
 	        {
-		        String[] pairs = (String[])info1;
+		        String[] args = (String[])info1;
 		        if (type == "LSAGENTRATING")
 		        {
-			        // pairs[0] must be an integer string, because Int32.Parse throws otherwise.
+			        // args[0] must be an integer string, because Int32.Parse throws otherwise.
 			        // Values outside 0 to 5 leave the label unchanged.
-			        int rating = Int32.Parse(pairs[0]);
+			        int rating = Int32.Parse(args[0]);
 			        switch (rating)
 			        {
 				        case 0:

@@ -25,7 +25,7 @@ namespace LiveSupport.Tests
 
         string Html(string id)
         {
-            var doc = (mshtml.DispHTMLDocument)TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
+            var doc = TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
             var element = doc.getElementById(id);
             return element == null ? null : element.innerText;
         }
@@ -75,7 +75,7 @@ namespace LiveSupport.Tests
             // As a server whose LS_CustomDataName is empty would have it.
             TestEnv.Field<System.Collections.Specialized.NameValueCollection>(MyApp.AppClient, "_properties")["LS_CustomDataName"] = "";
             Accept("Bea", "customdata", "B-2");
-            var doc = (mshtml.DispHTMLDocument)TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
+            var doc = TestEnv.All(_panel).OfType<HtmlControl>().Single().Document;
             Assert.Equal("none", doc.getElementById("CustomDataRow").style.display);
             Assert.DoesNotContain("B-2", TestEnv.All(_panel).OfType<HtmlControl>().Single().Text);
         }
