@@ -14,7 +14,7 @@ namespace LiveSupport
         /// Process.
         /// </summary>
         private Queue<Callback> executequeue = new Queue<Callback>();
-        private Queue<Callback> prepairqueue = new Queue<Callback>();
+        private Queue<Callback> preparequeue = new Queue<Callback>();
 
         /// <summary>
         /// Receives results from background threads and is guarded by lockcallbackqueue.
@@ -127,10 +127,10 @@ namespace LiveSupport
                 // The drained execute queue is empty here, so it is reused as the next prepare or
                 // callback queue instead of allocating a new one.
                 var temp = executequeue;
-                if (prepairqueue.Count > 0)
+                if (preparequeue.Count > 0)
                 {
-                    executequeue = prepairqueue;
-                    prepairqueue = temp;
+                    executequeue = preparequeue;
+                    preparequeue = temp;
                 }
                 else
                 {
@@ -197,8 +197,7 @@ namespace LiveSupport
         {
             // Due time uses local DateTime.Now ticks, the same clock that RunInternal compares
             // against.
-            var time = (DateTime.Now + timeout);
-            var ticks =  time.Ticks;
+            var ticks = (DateTime.Now + timeout).Ticks;
             var timenode = new TimeoutNode();
             timenode.Handler = callback;
             timenode.Ticks = ticks;
@@ -299,7 +298,6 @@ namespace LiveSupport
             return new AsyncCallback(result => {
                 QueueCallbackInternal(delegate()
                 {
-                    Callback cb = null;
                     if (handler == null)
                     {
                        
@@ -308,10 +306,10 @@ namespace LiveSupport
                     }
                     // The handler receives a delegate that invokes the original callback with the
                     // captured result, so the handler decides how and whether it runs.
-                    handler.Execute(cb ?? (cb = delegate()
+                    handler.Execute(delegate()
                     {
                         callback(result);
-                    }));
+                    });
                 });
             });
 

@@ -9,7 +9,7 @@ namespace LiveSupport
   {
     private static string[] zerostringarray = new string[0];
 
-    private static char[] staticchars2 = new char[]{'^', ';', ':', '|',
+    private static char[] escapedchars = new char[]{'^', ';', ':', '|',
 		'<', '>', '#', '/', '%', '?', '!'};
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace LiveSupport
 		ConfigurationManager.AppSettings["UseOldEncode"]
 		);
 
-    private static char[] staticchars_old = new char[] {'^', ';', ':', '|'};
+    private static char[] escapedchars_old = new char[] {'^', ';', ':', '|'};
 
     public static string JoinToMsg(string msgid,
 				NameValueCollection nvc,
@@ -120,7 +120,7 @@ namespace LiveSupport
 
     private static string PropEncode_old(string str)
     {
-	if (str.IndexOfAny(staticchars_old) != -1)
+	if (str.IndexOfAny(escapedchars_old) != -1)
 	{
 	  str = str.Replace("^", "^0");
 	  str = str.Replace(";", "^1");
@@ -147,7 +147,7 @@ namespace LiveSupport
 	{
 	  return PropEncode_old(str);
 	}
-	if (str.IndexOfAny(staticchars2) != -1)
+	if (str.IndexOfAny(escapedchars) != -1)
 	{
 	  // "^" must be escaped first; done later, it would re-escape the carets just inserted for the
 	  // other characters.

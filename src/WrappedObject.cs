@@ -107,13 +107,13 @@ namespace LiveSupport
             if(target is Array)
             {
                 Array arr = (Array)target;
-                PropertyDescriptor[] descs1 = new PropertyDescriptor[arr.Length];
+                PropertyDescriptor[] itemdescs = new PropertyDescriptor[arr.Length];
 
                 for(int i = 0; i < arr.Length; i++)
                 {
-                    descs1[i] = new WrappedObjectArrayItemDesc(type, i);
+                    itemdescs[i] = new WrappedObjectArrayItemDesc(type, i);
                 }
-                return new PropertyDescriptorCollection(descs1);
+                return new PropertyDescriptorCollection(itemdescs);
             }
             else
             {

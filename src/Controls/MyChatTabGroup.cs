@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Collections.Specialized;
 
 
 namespace LiveSupport.Controls
@@ -102,12 +101,12 @@ namespace LiveSupport.Controls
             TabPage page = new TabPage();
             page.Tag = MyApp.AppClient;
             page.Text = "Agents";
-            ChannelMsg CustClient = new ChannelMsg();
-            CustClient.Dock = DockStyle.Fill;
-            page.Controls.Add(CustClient);
+            ChannelMsg agentsMsg = new ChannelMsg();
+            agentsMsg.Dock = DockStyle.Fill;
+            page.Controls.Add(agentsMsg);
             // Index 0 keeps the Agents tab leftmost, ahead of customer tabs.
             tabControl1.TabPages.Insert(0, page);
-            CustClient.LoadChannel(MyApp.AppClient, false);
+            agentsMsg.LoadChannel(MyApp.AppClient, false);
             UpdateCloseButton();
         }
 
@@ -207,10 +206,10 @@ namespace LiveSupport.Controls
                 CoCtrl.CancelCoBrowse += new EventHandler(CoCtrl_CancelCoBrowse);
 
                 MsgCtrl.AddRightPanel(panel);
-                ToolStripItem btnCoBrowse = panel.GetPushItem();
-                ToolStripItem btnSave = new ToolStripButton(btnCoBrowse.Text, btnCoBrowse.Image, new EventHandler(pane_CoBrowseClick));
-                btnSave.DisplayStyle = ToolStripItemDisplayStyle.Image;
-                MsgCtrl.AddButton(btnSave);
+                ToolStripItem pushItem = panel.GetPushItem();
+                ToolStripItem btnCoBrowse = new ToolStripButton(pushItem.Text, pushItem.Image, new EventHandler(pane_CoBrowseClick));
+                btnCoBrowse.DisplayStyle = ToolStripItemDisplayStyle.Image;
+                MsgCtrl.AddButton(btnCoBrowse);
             }
 
             public void OnSelected()
@@ -247,9 +246,9 @@ namespace LiveSupport.Controls
                         ChatUser user = (ChatUser)info1;
                         if (user.UserId == Customer.UserId)
                         {
-                            string welcome = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessage"];
-                            string welcome1 = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessageText"];
-                            MsgCtrl.SendMessage(welcome1, welcome);
+                            string welcomeEnable = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessage"];
+                            string welcomeText = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessageText"];
+                            MsgCtrl.SendMessage(welcomeText, welcomeEnable);
                         }
                     }
                 }
@@ -264,9 +263,9 @@ namespace LiveSupport.Controls
                             if (user.UserId == Customer.UserId)
                             {
 
-                                string welcome = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessage"];
-                                string welcome1 = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessageText"];
-                                MsgCtrl.SendMessage(welcome1, welcome);
+                                string welcomeEnable = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessage"];
+                                string welcomeText = MyApp.AppClient.MyInfo.PrivateProperties["WelcomeMessageText"];
+                                MsgCtrl.SendMessage(welcomeText, welcomeEnable);
                             }
                         }
                     }
@@ -340,7 +339,6 @@ namespace LiveSupport.Controls
         void HandleSTCMsg(string type, object info1, object info2)
         {
             string[] data = (string[])info1;
-            NameValueCollection col = (NameValueCollection)info2;
             if (type == "LSAGENT_COMMAND")
             {
                 // Layout is [command, customer id, action]. A tab opens only if the customer's

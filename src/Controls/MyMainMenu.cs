@@ -301,7 +301,7 @@ namespace LiveSupport.Controls
         /// <summary>
         /// The caption is set each time the menu opens, to match what a click will do.
         /// </summary>
-        private void viewToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        private void toolsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
             if (MyApp.ChatTabGroup.HasAgentsChat())
                 showAgentsChatToolStripMenuItem.Text = "Hide Agents Chat";
@@ -609,7 +609,7 @@ namespace LiveSupport.Controls
             toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
             toolsToolStripMenuItem.Size = new Size(52, 21);
             toolsToolStripMenuItem.Text = "&Tools";
-            toolsToolStripMenuItem.DropDownOpening += new EventHandler(viewToolStripMenuItem_DropDownOpening);
+            toolsToolStripMenuItem.DropDownOpening += new EventHandler(toolsToolStripMenuItem_DropDownOpening);
             // 
             // showAgentsChatToolStripMenuItem
             // 

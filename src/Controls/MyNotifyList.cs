@@ -119,14 +119,14 @@ namespace LiveSupport.Controls
                 var customer = info1 as ChatCustomer;
                 if (customer == null) return;
                 if (LiveSupport.Forms.IgnoreForm.IsIgnore(customer)) return;
-                var customer2 = info2 as ChatCustomer;
+                var oldCustomer = info2 as ChatCustomer;
                 // A waiting customer is announced only when info2 is not a ChatCustomer already in
                 // WAIT. REMOVED events never announce.
                 if (customer.Status == "WAIT")
                 {
                     if (type != "REMOVED")
                     {
-                        if (customer2 == null || customer2.Status != "WAIT")
+                        if (oldCustomer == null || oldCustomer.Status != "WAIT")
                         {
                             AppendMessage(String.Format(CustomerStartWaiting, customer.DisplayName));
                         }
@@ -164,14 +164,14 @@ namespace LiveSupport.Controls
                     string destUserName = item.Args[5];
                     // "1" means a transfer. Any other value is treated as an invitation. Both
                     // paths send the same answer and open the same tab.
-                    bool change = item.Args[6] == "1";
+                    bool isTransfer = item.Args[6] == "1";
                     string srcUserName = item.Args[7];
                     ChatCustomer desCustomer = MyApp.AppClient.FindCustomer(desId);
                     // You are prompted only when the customer is known locally and this agent is
                     // the destination.
                     if (desCustomer != null && MyApp.AppClient.IsMyInfo(destUserId))
                     {
-                        if (change)
+                        if (isTransfer)
                         {
                             MyApp.AsyncConfirm(
                                 String.Format(AgentTransfer, srcUserName, customerName),
