@@ -22,7 +22,7 @@ namespace LiveSupport
         int newitemcount = 0;
 
 
-        private partial class CustomerListItemComparer : IComparer
+        private class CustomerListItemComparer : IComparer
         {
             /// <summary>
             /// Ranks a customer by status: SERVICE 0, WAIT 1, INVITE 2, NOASK 3, any unknown status
@@ -108,7 +108,7 @@ namespace LiveSupport
                         this.Text = "Customers(" + this.newitemcount + ")";
                     }
                     
-                    this.InsertCustomer((SupportCustomer)info1);
+                    this.InsertCustomer(cust);
                     if (cust.Status == "WAIT")
                     {
                          custname = cust.DisplayName + (cust.UserId!=0 ? "" : "(Anonymous)");
@@ -120,12 +120,12 @@ namespace LiveSupport
 
                 case "REMOVE":
 
-                    this.RemoveCustomer((SupportCustomer)info1);
+                    this.RemoveCustomer(cust);
                     break;
 
                 case "UPDATE":
                     SupportCustomer oldc;
-                    this.UpdateCustomer((SupportCustomer)info1);
+                    this.UpdateCustomer(cust);
 
                     // info2 carries the customer as it was before this update. The balloon fires
                     // only when the status changes into WAIT, so repeated updates of a waiting
@@ -138,7 +138,7 @@ namespace LiveSupport
                         {
                                 if (cust.UserId != 0)
                                 {
-                                    custname =cust.DisplayName + "";
+                                    custname =cust.DisplayName;
 
                                 }
                                 else
@@ -435,7 +435,7 @@ namespace LiveSupport
                         string reason = (string)info2;
                         MyApp.Alert(
                             this,
-                            "Unable to contact the customer " + cust.DisplayName + " , " + info2,
+                            "Unable to contact the customer " + cust.DisplayName + " , " + reason,
                             "ERROR");
 
                     }

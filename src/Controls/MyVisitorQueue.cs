@@ -308,7 +308,6 @@ namespace LiveSupport.Controls
             buttonIgnore.Enabled = false;
             foreach (object item in listView1.SelectedItems)
             {
-                ListViewItem viewitem = (ListViewItem)item;
                 this.buttonIgnore.Enabled = true;
                 this.buttonAccept.Enabled = true;
                 this.buttonDetails.Enabled = true;

@@ -47,7 +47,7 @@ namespace LiveSupport.Forms
         {
             this._agent = agent;
             this.Icon = System.Drawing.Icon.FromHandle(LiveSupport.Properties.Resources._32operator.GetHicon());
-            this.Owner = (Form)MyApp.MainForm;
+            this.Owner = MyApp.MainForm;
             this.Show();
             _forms.Add(_agent.UserId, this);
             MyApp.AppClient.AllEvent += new ChatEventHandler(AppClient_AllEvent);
