@@ -310,8 +310,8 @@ namespace ChatServer
             else if (path.EndsWith("/chatajax.ashx"))
             {
                 Cookie cookie = ctx.Request.Cookies["LiveSupportAuth"];
-                Account acc = cookie == null ? null : _accounts.FirstOrDefault(a => cookie.Value == Ticket(a.Name));
-                if (acc == null)
+                Account acc = cookie == null ? null : FindAccount(cookie.Value.Substring(0, Math.Max(0, cookie.Value.LastIndexOf(':'))));
+                if (acc == null || cookie.Value != Ticket(acc.Name))
                 {
                     Reply(ctx, 403, "Forbidden");
                     return;
